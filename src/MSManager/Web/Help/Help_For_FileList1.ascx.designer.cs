@@ -1,0 +1,8 @@
+namespace MSManager.Web.Help
+{
+    public partial class Help_For_FileList1
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlHead Head1;
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    }
+}

@@ -1,0 +1,124 @@
+using System;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using System.Web.UI.HtmlControls;
+
+using FSManager.Components;
+using FSManager.Components.WebComponents;
+
+namespace MSManager.Web.Upload2
+{
+    public partial class Upload : BasePage
+    {
+        private string currPhyDir;//当前目录的物理路径
+
+        public string subPath;
+        public double spaceCapacity;
+
+        private string fileSavedFolder = string.Empty;
+
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            #region 根据ROUTE参数构建目录
+
+            subPath = Request.QueryString["SubPath"];
+
+            if (subPath == null)
+            {
+                subPath = string.Empty;
+            }
+            else
+            {
+                if (subPath.IndexOf("./") != -1 || subPath.IndexOf("/.") != -1 || 
+                    subPath.IndexOf("\\.") != -1 || subPath.IndexOf(".\\") != -1)//防止恶意跳转
+                {
+                    subPath = string.Empty;
+                }
+            }
+
+            //获取当前磁盘上的VIRTUALSPACE目录
+            string spaceRoot = userSpaceWWWROOTDir;
+
+            if (!spaceRoot.EndsWith("\\"))
+            {
+                spaceRoot += "\\";
+            }
+
+            currPhyDir = spaceRoot + subPath;
+
+            if (!currPhyDir.EndsWith("\\"))
+            {
+                currPhyDir += "\\";
+            }
+
+            #endregion
+            this.fileSavedFolder = currPhyDir;
+
+            LoadSpaceInfo();
+
+        }
+
+        private void LoadSpaceInfo()
+        {
+            if (!this.Page.IsPostBack)
+            {
+                spaceCapacity = FSManager.Components.User.GetUserSpaceCapacity(userID);
+                this.ViewState["SpaceCapacity"] = spaceCapacity;
+            }
+            else
+            {
+                spaceCapacity = (double)this.ViewState["SpaceCapacity"];
+            }
+
+            if (spaceUsed == -1)
+            {
+                this.literal1.Text = "<td style='border:solid 1px #ffffff;text-align:center;'>统计失败...</td>";
+                this.literalSpaceUsedInfo.Text = "未知";
+                this.literalSpaceRemanent.Text = "未知";
+
+                return;
+            }
+
+            float usedRate = Convert.ToSingle(Convert.ToDouble(spaceUsed) / Convert.ToDouble(spaceCapacity));
+            float completementaryRate = 1 - usedRate;
+
+            if (usedRate < 0.5)
+            {
+                this.literal1.Text = "<td style='border:solid 1px #ffffff;background-color:#c7e091;' width='" +
+                    usedRate.ToString("p") + "'></td><td width='" + completementaryRate.ToString("p") +
+                    "' align='left'>" + usedRate.ToString("p") + "</td>";
+            }
+            else if (usedRate > 0.5 && usedRate < 1)
+            {
+                this.literal1.Text = "<td style='border:solid 1px #ffffff;background-color:#c7e091;text-align:center;' width='" +
+                    usedRate.ToString("p") + "'>" + usedRate.ToString("p") + "</td><td width='" + completementaryRate.ToString("p") + "'></td>";
+            }
+            else
+            {
+                this.literal1.Text = "<td style='border:solid 1px #ffffff;background-color:#c7e091;text-align:center;' width='" +
+                    usedRate.ToString("p") + "'>" + usedRate.ToString("p") + "</td>";
+            }
+
+            this.literalSpaceCapacity.Text = FSManager.Components.Format.FormatFileLength(spaceCapacity);
+            this.literalSpaceRemanent.Text = FSManager.Components.Format.FormatFileLength(spaceCapacity - spaceUsed);
+            this.literalSpaceUsedInfo.Text = FSManager.Components.Format.FormatFileLength(spaceUsed);
+
+            if (spaceUsed >= spaceCapacity)
+            {
+                this.literalNote.Visible = true;
+                this.literalNote.Text = "<div style='margin-top:3px;color:red;font-weight:bold;font-size:14px;'>" +
+                    "您的空间已满，请清除一些不必要的文件，然后才能上传新的文件:-）</div>";
+
+                this.divShowUpload.Visible = false;
+            }
+            else
+            {
+                this.literalNote.Visible = false;
+                this.divShowUpload.Visible = true;
+            }
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace MySpace.Sys.Web.VfyCode
+{
+    public partial class VfyCodeForRefreshSpace
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    }
+}
