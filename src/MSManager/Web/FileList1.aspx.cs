@@ -11,6 +11,7 @@ using System.Web.UI.HtmlControls;
 using FSManager.Components;
 using FSManager.Components.Model;
 using FSManager.Components.Enums;
+using Enums = FSManager.Components.Enums;
 using FSManager.Components.Utility;
 using Microsoft.Win32;
 
@@ -225,7 +226,7 @@ namespace MSManager.Web
             {
                 string fsPhyPath = fsInfo.FullName;
                 string fsName = fsInfo.Name;
-                string relativeFsPath = fsPhyPath.Replace(rootPhyDir, "");
+                string relativeFsPath = fsPhyPath.Replace(Path.GetFullPath(rootPhyDir), "");
 
 
                 DataRow drow = dtb.NewRow();
@@ -358,9 +359,9 @@ namespace MSManager.Web
             try
             {
                 string root = Path.GetFullPath(rootPhyDir);
-                if (!root.EndsWith("\\"))
+                if (!root.EndsWith(Path.DirectorySeparatorChar.ToString()))
                 {
-                    root += "\\";
+                    root += Path.DirectorySeparatorChar;
                 }
                 string full = Path.GetFullPath(phyPath);
                 return full.Length > root.Length && full.StartsWith(root, StringComparison.OrdinalIgnoreCase);

@@ -187,8 +187,7 @@ namespace MSManager.Web
                 if (currPosition.StartsWith("/")) currPosition = currPosition.Remove(0, 1);
             }
 
-            // rootPhyDir must end with "\" before the sub path is appended. The later
-            // Replace(rootPhyDir, "") that builds links relies on this same form.
+            // rootPhyDir must end with "\" before the sub path is appended.
             if (!rootPhyDir.EndsWith("\\")) rootPhyDir += "\\";
             string subPathtmp = subPath;
             if (subPathtmp.StartsWith("/")) subPathtmp = subPathtmp.Remove(0, 1);
@@ -319,7 +318,7 @@ namespace MSManager.Web
                 fsName = fsi.Name;
                 // FsLink is the full path with the root prefix removed, so it is relative to the
                 // user space.
-                fsLink = fullPath.Replace(rootPhyDir, "");//文件链接
+                fsLink = fullPath.Replace(Path.GetFullPath(rootPhyDir), "");//文件链接
                 drow = dtb.NewRow();
 
                 if (fsi is DirectoryInfo)
@@ -1518,7 +1517,7 @@ namespace MSManager.Web
             try
             {
                 string root = Path.GetFullPath(rootPhyDir);
-                if (!root.EndsWith("\\")) root += "\\";
+                if (!root.EndsWith(Path.DirectorySeparatorChar.ToString())) root += Path.DirectorySeparatorChar;
                 string full = Path.GetFullPath(phyPath);
                 return full.Length > root.Length && full.StartsWith(root, StringComparison.OrdinalIgnoreCase);
             }

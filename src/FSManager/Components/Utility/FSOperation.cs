@@ -279,7 +279,7 @@ namespace FSManager.Components.Utility
                     string[] fsEntries = System.IO.Directory.GetFileSystemEntries(srcObjPath);
                     foreach (string fsObj in fsEntries)
                     {
-                        string objName = fsObj.Remove(0, fsObj.LastIndexOf("\\") + 1);
+                        string objName = Path.GetFileName(fsObj);
                         if (System.IO.Directory.Exists(fsObj))
                         {
                             string subSrcDirPath = srcObjPath + @"\" + objName;

@@ -374,23 +374,4 @@ namespace FSManager.Components.Utility
         }
         #endregion
     }
-
-    /// <summary>
-    /// 加密算法
-    /// </summary>
-    public enum CryptProvider
-    {
-        /// <summary>
-        /// MD5加密
-        /// </summary>
-        MD5,
-        /// <summary>
-        /// SHA1加密
-        /// </summary>
-        SHA1,
-        /// <summary>
-        /// DES加密
-        /// </summary>
-        DES
-    }
 }

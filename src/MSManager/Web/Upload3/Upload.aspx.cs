@@ -10,8 +10,6 @@ using FSManager.Components.WebComponents;
 using FSManager.Upload;
 using FSManager.Components;
 using FSManager.Components.Utility;
-using FSManager.UserMembership.BLL;
-using FSManager.UserMembership.Model;
 namespace MSManager.Web.Upload3
 {
     public partial class Upload : BasePage
