@@ -1421,7 +1421,41 @@ namespace MSManager.Web
         /// </summary>
         public void btnCreateNewDirectory_Click(object sender, System.EventArgs e)
         {
-            AjaxJsHelper.Alert(UpdatePanel2, "空间信息统计失败，该操作暂时无法使用！");
+            if (SpaceStaticError == true)
+            {
+                AjaxJsHelper.Alert(UpdatePanel2, "空间信息统计失败，该操作暂时无法使用！");
+                return;
+            }
+
+            string _dirName = txtNewDirName.Text.Trim();
+            string _dirPath = currPhyDir + "\\" + _dirName;
+            if (!IsUnderRoot(_dirPath))
+            {
+                AjaxJsHelper.Alert(UpdatePanel2, "路径中具有非法字符!");
+                return;
+            }
+
+            try
+            {
+                if (FSOperation.DirectoryExists(_dirPath))
+                {
+                    AjaxJsHelper.Alert(UpdatePanel2, "文件夹[" + _dirName + "]已经存在，请换一个名字重试！");
+                }
+                else
+                {
+                    FSOperation.CreateDirectory(_dirPath);
+
+                    //文件夹创建成功后，文件（夹）总数加1，文件数不变
+                    RefreshFSObjCountInfoForAdded(1, 0);
+
+                    //刷新浏览文件列表
+                    AjaxJsHelper.Alert_Redirect(UpdatePanel2, "文件夹创建成功！", pageName + "&SubPath=" + Server.UrlEncode(subPath));
+                }
+            }
+            catch (Exception err)
+            {
+                AjaxJsHelper.Alert(UpdatePanel2, "创建文件夹失败！" + err.Message);
+            }
         }
         #endregion
 

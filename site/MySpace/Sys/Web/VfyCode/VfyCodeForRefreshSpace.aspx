@@ -1,0 +1,1 @@
+<%@ Page Language="C#" Inherits="MySpace.Sys.Web.VfyCode.VfyCodeForRefreshSpace" %>

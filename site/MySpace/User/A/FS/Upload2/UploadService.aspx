@@ -1,0 +1,1 @@
+<%@ Page Language="C#" Inherits="MySpace.User.A.FS.Upload2.UploadService" %>
