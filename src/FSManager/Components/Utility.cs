@@ -20,7 +20,7 @@ namespace FSManager.Components
 
 		public string ShortDir(string s)
 		{
-			string str=s.Replace(ServerDir,"");
+			string str=Path.GetFullPath(s).Replace(Path.GetFullPath(ServerDir),"");
             return str;
 		}
 		#endregion
@@ -66,7 +66,7 @@ namespace FSManager.Components
 				//遍历该目录下的所有目录，递归调用本函数直到该目录下无子目录
 				foreach (DirectoryInfo di in dirinfo.GetDirectories())
 				{
-					ZipEntry zinfo=new ZipEntry(p+di.FullName.Remove(0,di.FullName.LastIndexOf("\\"))+"\\");
+					ZipEntry zinfo=new ZipEntry(p+di.FullName.Remove(0,di.FullName.LastIndexOf(Path.DirectorySeparatorChar))+"\\");
 					NzipStream.PutNextEntry(zinfo);
 					path=ShortDir(di.FullName);
 					AddZipEntry(path,NzipStream,out NzipStream);
@@ -74,7 +74,7 @@ namespace FSManager.Components
 				//遍历该目录下的所有文件，递归调用本函数
 				foreach (FileInfo fi in dirinfo.GetFiles())
 				{
-					path=p+fi.FullName.Remove(0,fi.FullName.LastIndexOf("\\"));
+					path=p+fi.FullName.Remove(0,fi.FullName.LastIndexOf(Path.DirectorySeparatorChar));
 					AddZipEntry(path,NzipStream,out NzipStream);
 				}
 			}
