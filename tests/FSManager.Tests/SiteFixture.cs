@@ -17,6 +17,7 @@ namespace FSManager.Tests
     {
         public readonly string SpaceRoot = Path.Combine(Path.GetTempPath(), "fsm-space-" + Guid.NewGuid().ToString("N"));
         public readonly string BaseUrl;
+        public readonly string SiteDir;
         private readonly Process server;
 
         public SiteFixture()
@@ -26,6 +27,7 @@ namespace FSManager.Tests
             {
                 top = Path.GetDirectoryName(top.TrimEnd('/'));
             }
+            SiteDir = Path.Combine(top, "site");
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
@@ -75,6 +77,7 @@ namespace FSManager.Tests
         public const string FS = "/MySpace/User/A/FS/";
         private readonly SiteFixture site;
         private readonly HttpClient client;
+        private readonly CookieContainer cookies = new CookieContainer();
         public string Page;
         public string Url;
         public readonly string User = "u" + Guid.NewGuid().ToString("N").Substring(0, 8);
@@ -82,13 +85,24 @@ namespace FSManager.Tests
         public Browser(SiteFixture site)
         {
             this.site = site;
-            client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() });
+            client = new HttpClient(new HttpClientHandler { CookieContainer = cookies });
             client.Timeout = TimeSpan.FromMinutes(3);
+        }
+
+        public string SiteDir
+        {
+            get { return site.SiteDir; }
         }
 
         public string Home
         {
             get { return Path.Combine(site.SpaceRoot, User); }
+        }
+
+        public string Cookie(string name)
+        {
+            Cookie cookie = cookies.GetCookies(new Uri(site.BaseUrl))[name];
+            return cookie == null ? null : cookie.Value;
         }
 
         public string Get(string url)

@@ -1,0 +1,137 @@
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace FSManager.Tests
+{
+    /// <summary>The file operations of both list styles: FileList1 (table) and FileList2 (thumbnails).</summary>
+    [Collection("site")]
+    public class FileOperationTests
+    {
+        private readonly Browser browser;
+        private const string List = Browser.FS + "Default.aspx";
+
+        public FileOperationTests(SiteFixture site)
+        {
+            browser = new Browser(site);
+        }
+
+        private string Home(params string[] parts)
+        {
+            return Path.Combine(new[] { browser.Home }.Concat(parts).ToArray());
+        }
+
+        private void Login(int style)
+        {
+            Directory.CreateDirectory(Home("docs", "old"));
+            Directory.CreateDirectory(Home("target"));
+            File.WriteAllText(Home("readme.txt"), "hello world");
+            File.WriteAllText(Home("docs", "plan.txt"), "plan");
+            File.WriteAllText(Home("docs", "old", "v1.txt"), "v1");
+            browser.Login();
+            browser.Get(Browser.FS + "Switcher.aspx?Style=" + style);
+        }
+
+        private string Act(string url, string button, params string[] names)
+        {
+            browser.Get(url);
+            return browser.PostBack(url, browser.Select(names).Concat(Browser.Pairs("ctl00$" + button + ".x", "1", "ctl00$" + button + ".y", "1")));
+        }
+
+        private string Click(string url, string button, string[] names, params string[] fields)
+        {
+            browser.Get(url);
+            return browser.PostBack(url, browser.Select(names).Concat(Browser.Pairs(fields)).Concat(Browser.Pairs("ctl00$" + button, "x")));
+        }
+
+        [Theory]
+        [InlineData(1, "文件[a.txt]已经存在，请换一个文件名重试！")]
+        [InlineData(2, "该文件已经存在，请换一个文件名重试！")]
+        public void NewFileFromEachTemplate(int style, string existsMessage)
+        {
+            Login(style);
+            string templates = Path.Combine(browser.SiteDir, "MySpace", "User", "A", "FS", "PageTemplates");
+            foreach (string type in new[] { "txt", "html", "asp", "aspx", "css", "xml" })
+            {
+                string page = Click(List, "btnCreateNewFile", new string[0], "ctl00$ddlFileTemplateList", type, "ctl00$txtFileName", "a." + type);
+                Assert.Contains("文件创建成功！", page);
+                string expected = type == "txt" ? "" : File.ReadAllText(Path.Combine(templates, type + "." + type));
+                Assert.Equal(expected, File.ReadAllText(Home("a." + type)));
+            }
+            Assert.Contains("FSOBJ_COUNT=12&FILE_COUNT=9", browser.Cookie("MYSPACE_FSOBJCOUNT_INFO").Replace("%3d", "=").Replace("%26", "&"));
+            Assert.Contains("a.xml", browser.Get(List));
+            Assert.Contains(existsMessage, Click(List, "btnCreateNewFile", new string[0], "ctl00$ddlFileTemplateList", "txt", "ctl00$txtFileName", "a.txt"));
+        }
+
+        [Theory]
+        [InlineData(1)]
+        [InlineData(2)]
+        public void NewFolder(int style)
+        {
+            Login(style);
+            Assert.Contains("文件夹创建成功！", Click(List + "?SubPath=/docs", "btnCreateNewDirectory", new string[0], "ctl00$txtNewDirName", "新建"));
+            Assert.True(Directory.Exists(Home("docs", "新建")));
+            Assert.Contains("文件夹[新建]已经存在，请换一个名字重试！", Click(List + "?SubPath=/docs", "btnCreateNewDirectory", new string[0], "ctl00$txtNewDirName", "新建"));
+        }
+
+        [Theory]
+        [InlineData(1)]
+        [InlineData(2)]
+        public void RenameFileAndFolder(int style)
+        {
+            Login(style);
+            Assert.Contains("重命名成功！", Click(List, "btnRenameFS", new string[0], "fsTypeForRename", "txt", "oldFSNameForRename", "readme.txt", "ctl00$txtFSName", "intro.txt"));
+            Assert.Equal("hello world", File.ReadAllText(Home("intro.txt")));
+            Assert.Contains("重命名成功！", Click(List, "btnRenameFS", new string[0], "fsTypeForRename", "Directory", "oldFSNameForRename", "docs", "ctl00$txtFSName", "papers"));
+            Assert.True(File.Exists(Home("papers", "plan.txt")));
+
+            Assert.Contains("v1.txt", browser.Get(Browser.FS + "RenameFs.aspx?FsType=Directory&SrcFsPath=/papers/old&DestFsName=older&SubPath=/papers/older"));
+            Assert.True(File.Exists(Home("papers", "older", "v1.txt")));
+            Assert.Contains("文件名中含有非法字符!", browser.Get(Browser.FS + "RenameFs.aspx?FsType=txt&SrcFsPath=/intro.txt&DestFsName=a*b&SubPath="));
+            Assert.True(File.Exists(Home("intro.txt")));
+        }
+
+        [Theory]
+        [InlineData(1)]
+        [InlineData(2)]
+        public void DeleteSelectedItems(int style)
+        {
+            Login(style);
+            Assert.Contains("已用空间：17Bytes", browser.Get(Browser.FS + "SpaceInfo.aspx"));
+            string page = Act(List, "del", "docs", "readme.txt");
+            Assert.Contains("共 <b>1</b> 文个件夹，<b>0</b> 个文件", page);
+            Assert.False(Directory.Exists(Home("docs")));
+            Assert.False(File.Exists(Home("readme.txt")));
+            Assert.Contains("已用空间：0 Bytes", browser.Get(Browser.FS + "SpaceInfo.aspx"));
+            Assert.Contains("FSOBJ_COUNT=1&FILE_COUNT=0", browser.Cookie("MYSPACE_FSOBJCOUNT_INFO").Replace("%3d", "=").Replace("%26", "&"));
+
+            browser.Get(List);
+            Assert.Contains("请选择要操作的项!", browser.PostBack(List, "ctl00$del.x", "1", "ctl00$del.y", "1"));
+        }
+
+        [Theory]
+        [InlineData(1)]
+        [InlineData(2)]
+        public void CopyOrCutThenPaste(int style)
+        {
+            Login(style);
+            browser.Get(List);
+            Assert.Contains("剪切板中的数据不存在或已丢失，请重新复制文件!", browser.PostBack(List, "ctl00$pas.x", "1", "ctl00$pas.y", "1"));
+
+            Assert.Contains("已复制到剪切板！", Act(List, "copy", "docs", "readme.txt"));
+            Assert.Contains("readme.txt", Act(List + "?SubPath=/target", "pas"));
+            Assert.Equal("v1", File.ReadAllText(Home("target", "docs", "old", "v1.txt")));
+            Assert.Equal("hello world", File.ReadAllText(Home("target", "readme.txt")));
+            Assert.True(File.Exists(Home("readme.txt")));
+
+            Act(List, "pas");
+            Assert.Equal("hello world", File.ReadAllText(Home("复件 readme.txt")));
+            Assert.True(File.Exists(Home("复件 docs", "plan.txt")));
+
+            Act(List + "?SubPath=/docs", "cut", "plan.txt");
+            Act(List + "?SubPath=/target", "pas");
+            Assert.Equal("plan", File.ReadAllText(Home("target", "plan.txt")));
+            Assert.False(File.Exists(Home("docs", "plan.txt")));
+        }
+    }
+}
