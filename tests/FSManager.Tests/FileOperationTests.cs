@@ -133,5 +133,30 @@ namespace FSManager.Tests
             Assert.Equal("plan", File.ReadAllText(Home("target", "plan.txt")));
             Assert.False(File.Exists(Home("docs", "plan.txt")));
         }
+    
+        [Theory]
+        [InlineData(1)]
+        [InlineData(2)]
+        public void ZipThenUnzipHereAndElsewhere(int style)
+        {
+            Login(style);
+            Assert.Contains("压缩完成！", Click(List, "btnZip", new[] { "docs", "readme.txt" }, "radio_zipType", "zip", "ctl00$txtZipFileName", "pack"));
+            Assert.Contains("文件pack.zip已经存在，请换个一名称！", Click(List, "btnZip", new[] { "readme.txt" }, "radio_zipType", "zip", "ctl00$txtZipFileName", "pack"));
+
+            Assert.Contains("解压完成！", Click(List, "btnUnzip", new[] { "pack.zip" }, "ctl00$rbnUnzipLocation", "current"));
+            Assert.Equal("v1", File.ReadAllText(Home("pack(1)", "docs", "old", "v1.txt")));
+            Assert.Equal("hello world", File.ReadAllText(Home("pack(1)", "readme.txt")));
+
+            browser.Get(List);
+            string page = browser.PostBack(List, "ctl00$rbnUnzipLocation", "other", "__EVENTTARGET", "ctl00$rbnUnzipLocation$1");
+            Assert.Contains("<option value=\"" + browser.Home + "\\docs\\old\">", page);
+            string target = browser.Home + "\\target";
+            Assert.Contains("<option value=\"" + target + "\">", page);
+            page = browser.PostBack(List, browser.Select("pack.zip").Concat(Browser.Pairs("ctl00$rbnUnzipLocation", "other", "ctl00$ddlDirListForUnzip", target, "ctl00$btnUnzip", "x")));
+            Assert.Contains("解压完成！", page);
+            Assert.Equal("plan", File.ReadAllText(Home("target", "pack(1)", "docs", "plan.txt")));
+
+            Assert.Contains("要解压的文件既不是zip格式也不是rar格式！", Click(List, "btnUnzip", new[] { "readme.txt" }, "ctl00$rbnUnzipLocation", "current"));
+        }
     }
 }
