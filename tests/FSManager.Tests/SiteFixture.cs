@@ -123,13 +123,13 @@ namespace FSManager.Tests
 
         public string PostBack(string url, IEnumerable<KeyValuePair<string, string>> fields)
         {
-            return Read(client.PostAsync(site.BaseUrl + url, new FormUrlEncodedContent(Hidden(url).Concat(fields))).Result);
+            return Read(client.PostAsync(site.BaseUrl + url, new FormUrlEncodedContent(Hidden(url, fields).Concat(fields))).Result);
         }
 
         public string PostFiles(string url, IEnumerable<KeyValuePair<string, string>> fields, params string[] files)
         {
             MultipartFormDataContent content = new MultipartFormDataContent();
-            foreach (KeyValuePair<string, string> field in Hidden(url).Concat(fields))
+            foreach (KeyValuePair<string, string> field in Hidden(url, fields).Concat(fields))
             {
                 content.Add(new StringContent(field.Value), field.Key);
             }
@@ -175,14 +175,15 @@ namespace FSManager.Tests
             return new KeyValuePair<string, string>(key, value);
         }
 
-        private IEnumerable<KeyValuePair<string, string>> Hidden(string url)
+        private IEnumerable<KeyValuePair<string, string>> Hidden(string url, IEnumerable<KeyValuePair<string, string>> fields)
         {
             if (Url != site.BaseUrl + url)
             {
                 Get(url);
             }
             return Regex.Matches(Page, "<input type=\"hidden\" name=\"(__[A-Z]+)\" id=\"__[A-Z]+\" value=\"([^\"]*)\"")
-                .Cast<Match>().Select(m => Pair(m.Groups[1].Value, WebUtility.HtmlDecode(m.Groups[2].Value))).ToList();
+                .Cast<Match>().Where(m => !fields.Any(f => f.Key == m.Groups[1].Value))
+                .Select(m => Pair(m.Groups[1].Value, WebUtility.HtmlDecode(m.Groups[2].Value))).ToList();
         }
 
         private string Read(HttpResponseMessage response)

@@ -219,9 +219,9 @@ namespace MSManager.Web.Upload3
             try
             {
                 string folderFullPath = Path.GetFullPath(this.fileSavedFolder);
-                if (!folderFullPath.EndsWith("\\"))
+                if (!folderFullPath.EndsWith(Path.DirectorySeparatorChar.ToString()))
                 {
-                    folderFullPath += "\\";
+                    folderFullPath += Path.DirectorySeparatorChar;
                 }
                 string delFileFullPath = Path.GetFullPath(delFilePath);
                 if (delFileFullPath.StartsWith(folderFullPath, StringComparison.OrdinalIgnoreCase) && File.Exists(delFileFullPath))
