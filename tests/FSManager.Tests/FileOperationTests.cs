@@ -158,5 +158,23 @@ namespace FSManager.Tests
 
             Assert.Contains("要解压的文件既不是zip格式也不是rar格式！", Click(List, "btnUnzip", new[] { "readme.txt" }, "ctl00$rbnUnzipLocation", "current"));
         }
+    
+        [Theory]
+        [InlineData(1)]
+        [InlineData(2)]
+        public void RarThenUnrarHere(int style)
+        {
+            Login(style);
+            Assert.Contains("压缩完成！", Click(List, "btnZip", new[] { "docs", "readme.txt" }, "radio_zipType", "rar", "ctl00$txtZipFileName", "pack"));
+            Assert.True(File.Exists(Home("pack.rar")));
+
+            Assert.Contains("解压完成！", Click(List, "btnUnzip", new[] { "pack.rar" }, "ctl00$rbnUnzipLocation", "current"));
+            Assert.Equal("v1", File.ReadAllText(Home("pack", "docs", "old", "v1.txt")));
+            Assert.Equal("plan", File.ReadAllText(Home("pack", "docs", "plan.txt")));
+            Assert.Equal("hello world", File.ReadAllText(Home("pack", "readme.txt")));
+            Assert.False(Directory.Exists(Home("pack(1)")));
+
+            Assert.Contains("文件夹[ pack ]已经存在，请解压到其它目录！", Click(List, "btnUnzip", new[] { "pack.rar" }, "ctl00$rbnUnzipLocation", "current"));
+        }
     }
 }

@@ -918,7 +918,7 @@ namespace MSManager.Web
                     //设置不在新窗口中启动新的进程
                     startInfo.WindowStyle = ProcessWindowStyle.Hidden;
                     //设置要启动的应用程序的工作目录
-                    startInfo.WorkingDirectory = serverDir;
+                    startInfo.WorkingDirectory = Path.GetFullPath(serverDir);
 
                     Process p = new Process();
                     p.StartInfo = startInfo;
@@ -1124,7 +1124,7 @@ namespace MSManager.Web
                     Reg.Close();
                     sCommand = sCommand.Substring(1, sCommand.Length - 7);
 
-                    string cmdArgs = "X \"" + serverDir + oldUnzipFileName.Replace("\"", "") + "\" " + tmpDirPath + "   -y";
+                    string cmdArgs = "X \"" + serverDir + oldUnzipFileName.Replace("\"", "") + "\" " + Path.GetFullPath(tmpDirPath) + "   -y";
 
                     ProcessStartInfo startInfo = new ProcessStartInfo();
                     startInfo.FileName = sCommand;
@@ -1132,7 +1132,7 @@ namespace MSManager.Web
                     //设置不在新窗口中启动新的进程
                     startInfo.WindowStyle = ProcessWindowStyle.Hidden;
                     //设置要启动的应用程序的工作目录
-                    startInfo.WorkingDirectory = serverDir;
+                    startInfo.WorkingDirectory = Path.GetFullPath(serverDir);
 
                     Process p = new Process();
                     p.StartInfo = startInfo;
@@ -1144,7 +1144,7 @@ namespace MSManager.Web
                     p.Close();
 
                     //重命名Realdirpath目录下的相应文件
-                    string tmpDirPath_v2 = tmpDirPath + userSpaceWWWROOTDir.Remove(0, 3);
+                    string tmpDirPath_v2 = tmpDirPath + userSpaceWWWROOTDir.Substring(Path.GetPathRoot(userSpaceWWWROOTDir).Length);
                     string realDirPath_v2 = realDirPath;
 
                     //使用Directory.Move()方法须对目标目录的访问（读写）权限以及对源目录的“删除”权限，要不然会报“拒绝访问”错误。

@@ -977,7 +977,7 @@ namespace MSManager.Web
                     p.FileName = setup_Path;//设置执行WinRaR.exe
                     p.Arguments = cmdStr; //设置参数
                     p.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;//隐藏 winrar运行窗口
-                    p.WorkingDirectory = sCurrPhyDir;
+                    p.WorkingDirectory = Path.GetFullPath(sCurrPhyDir);
                     //创建一个进程、并附加到服务器的winrar来运行命令开始工作，执行压缩任务，这个过程是非常消耗资源的，特别是一些大文件、大目录
                     System.Diagnostics.Process proc = new System.Diagnostics.Process();
                     proc.StartInfo = p;
@@ -1223,7 +1223,7 @@ namespace MSManager.Web
                     p.FileName = setup_Path;//设置执行WinRaR.exe
                     p.Arguments = cmdStr; //设置参数
                     p.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;//隐藏 winrar运行窗口
-                    p.WorkingDirectory = sCurrPhyDir; //原文件所在的路径
+                    p.WorkingDirectory = Path.GetFullPath(sCurrPhyDir); //原文件所在的路径
                     //创建一个进程、并附加到服务器的winrar来运行命令开始工作，执行解压任务，这个过程是非常消耗资源的，特别是一些大文件、大目录
                     System.Diagnostics.Process proc = new System.Diagnostics.Process();
                     proc.StartInfo = p;
@@ -1234,11 +1234,11 @@ namespace MSManager.Web
 
                     // Paths are handed to WinRAR as absolute paths when this page builds a rar.
                     // The extracted tree therefore sits under the temporary folder, followed by
-                    // the user root minus its first three characters (the drive prefix such as
-                    // "D:\"). That subtree is moved to the final folder, and the temporary folder
+                    // the user root minus its path root (the drive prefix such as "D:\"). That
+                    // subtree is moved to the final folder, and the temporary folder
                     // is then removed. If the subtree is absent, the temporary folder is left in
                     // place.
-                    string tmpDir1 = _basePath2 + userSpaceWWWROOTDir.Remove(0, 3);
+                    string tmpDir1 = _basePath2 + userSpaceWWWROOTDir.Substring(Path.GetPathRoot(userSpaceWWWROOTDir).Length);
                     string tmpDir2 = _dstPath;
 
                     try
