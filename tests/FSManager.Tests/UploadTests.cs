@@ -19,9 +19,9 @@ namespace FSManager.Tests
         [Fact]
         public void UploadPageSavesSeveralFiles()
         {
-            string page = browser.Get(FS + "Upload.aspx?SubPath=docs");
-            Assert.Contains("Upload3/Upload.aspx?SubPath=docs", page);
-            page = browser.PostFiles(FS + "Upload.aspx?SubPath=docs", Browser.Pairs("btnUpload", "上传"), "file1", "a.txt", "aaaa", "file2", "b.txt", "bb");
+            string page = browser.Get(FS + "Upload.aspx?SubPath=%2fdocs");
+            Assert.Contains("Upload3/Upload.aspx?SubPath=%2fdocs", page);
+            page = browser.PostFiles(FS + "Upload.aspx?SubPath=%2fdocs", Browser.Pairs("btnUpload", "上传"), "file1", "a.txt", "aaaa", "file2", "b.txt", "bb");
             Assert.Contains("上传成功", page);
             Assert.Contains("已用：6Bytes", page);
             Assert.Equal("aaaa", File.ReadAllText(Path.Combine(browser.Home, "docs", "a.txt")));
@@ -47,10 +47,10 @@ namespace FSManager.Tests
         [Fact]
         public void UploadServiceSavesOneFileAPost()
         {
-            Assert.Contains("UploadService.aspx?SubPath=docs", browser.Get(FS + "Upload2/Upload.aspx?SubPath=docs"));
+            Assert.Contains("UploadService.aspx?SubPath=%2fdocs", browser.Get(FS + "Upload2/Upload.aspx?SubPath=%2fdocs"));
             Assert.Contains("请勿直接访问本文件", browser.Get(FS + "Upload2/UploadService.aspx"));
-            browser.PostFiles(FS + "Upload2/UploadService.aspx?SubPath=docs", Browser.Pairs("fileName", "one.txt"), "file", "one.txt", "111");
-            browser.PostFiles(FS + "Upload2/UploadService.aspx?SubPath=docs", Browser.Pairs("fileName", "two.txt"), "file", "two.txt", "2222");
+            browser.PostFiles(FS + "Upload2/UploadService.aspx?SubPath=%2fdocs", Browser.Pairs("fileName", "one.txt"), "file", "one.txt", "111");
+            browser.PostFiles(FS + "Upload2/UploadService.aspx?SubPath=%2fdocs", Browser.Pairs("fileName", "two.txt"), "file", "two.txt", "2222");
             Assert.Equal("2222", File.ReadAllText(Path.Combine(browser.Home, "docs", "two.txt")));
             Assert.Contains("已用空间：7Bytes", browser.Get(FS + "SpaceInfo.aspx"));
             Assert.Contains("空间不足！", browser.PostFiles(FS + "Upload2/UploadService.aspx", Browser.Pairs("fileName", "big.txt"), "file", "big.txt", new string('x', 100 * 1024 * 1024)));
@@ -59,11 +59,11 @@ namespace FSManager.Tests
         [Fact]
         public void BigFileUploadAndReUpload()
         {
-            string url = FS + "Upload3/Upload.aspx?SubPath=docs";
+            string url = FS + "Upload3/Upload.aspx?SubPath=%2fdocs";
             Assert.Contains("正在上传，请稍后...", browser.Get(url));
             string page = browser.PostFiles(url, Browser.Pairs("btnUpload", "上传"), "fileUpload", "big.txt", "content");
             Assert.Contains("上传成功!", page);
-            Assert.Contains("../Route.aspx?SubPath=docs", page);
+            Assert.Contains("../Route.aspx?SubPath=%2fdocs", page);
             Assert.Equal("content", File.ReadAllText(Path.Combine(browser.Home, "docs", "big.txt")));
 
             browser.PostBack(url, "txtUploadedFileName", "big.txt", "__EVENTTARGET", "lbnReUpload");
