@@ -58,7 +58,7 @@ namespace FSManager.Tests
                 string expected = type == "txt" ? "" : File.ReadAllText(Path.Combine(templates, type + "." + type));
                 Assert.Equal(expected, File.ReadAllText(Home("a." + type)));
             }
-            Assert.Contains("FSOBJ_COUNT=12&FILE_COUNT=9", browser.Cookie("MYSPACE_FSOBJCOUNT_INFO").Replace("%3d", "=").Replace("%26", "&"));
+            Assert.Contains("FSOBJ_COUNT=12&FILE_COUNT=9", browser.Cookie("MYSPACE_FSOBJCOUNT_INFO"));
             Assert.Contains("a.xml", browser.Get(List));
             Assert.Contains(existsMessage, Click(List, "btnCreateNewFile", new string[0], "ctl00$ddlFileTemplateList", "txt", "ctl00$txtFileName", "a.txt"));
         }
@@ -103,7 +103,7 @@ namespace FSManager.Tests
             Assert.False(Directory.Exists(Home("docs")));
             Assert.False(File.Exists(Home("readme.txt")));
             Assert.Contains("已用空间：0 Bytes", browser.Get(Browser.FS + "SpaceInfo.aspx"));
-            Assert.Contains("FSOBJ_COUNT=1&FILE_COUNT=0", browser.Cookie("MYSPACE_FSOBJCOUNT_INFO").Replace("%3d", "=").Replace("%26", "&"));
+            Assert.Contains("FSOBJ_COUNT=1&FILE_COUNT=0", browser.Cookie("MYSPACE_FSOBJCOUNT_INFO"));
 
             browser.Get(List);
             Assert.Contains("请选择要操作的项!", browser.PostBack(List, "ctl00$del.x", "1", "ctl00$del.y", "1"));

@@ -102,7 +102,7 @@ namespace FSManager.Tests
         public string Cookie(string name)
         {
             Cookie cookie = cookies.GetCookies(new Uri(site.BaseUrl))[name];
-            return cookie == null ? null : cookie.Value;
+            return cookie == null ? null : WebUtility.UrlDecode(cookie.Value);
         }
 
         public string Get(string url)
