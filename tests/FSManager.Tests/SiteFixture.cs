@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Net.Http.Headers;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -135,7 +136,11 @@ namespace FSManager.Tests
             }
             for (int i = 0; i < files.Length; i += 3)
             {
-                content.Add(new ByteArrayContent(System.Text.Encoding.UTF8.GetBytes(files[i + 2])), files[i], files[i + 1]);
+                // Set by hand: a browser posts a file field left empty as a part with an empty file name.
+                ByteArrayContent part = new ByteArrayContent(System.Text.Encoding.UTF8.GetBytes(files[i + 2]));
+                part.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = "\"" + files[i] + "\"", FileName = "\"" + files[i + 1] + "\"" };
+                part.Headers.ContentType = new MediaTypeHeaderValue("application/octet-stream");
+                content.Add(part);
             }
             return Read(client.PostAsync(site.BaseUrl + url, content).Result);
         }

@@ -1,4 +1,6 @@
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace FSManager.Tests
@@ -21,7 +23,10 @@ namespace FSManager.Tests
         {
             string page = browser.Get(FS + "Upload.aspx?SubPath=%2fdocs");
             Assert.Contains("Upload3/Upload.aspx?SubPath=%2fdocs", page);
-            page = browser.PostFiles(FS + "Upload.aspx?SubPath=%2fdocs", Browser.Pairs("btnUpload", "上传"), "file1", "a.txt", "aaaa", "file2", "b.txt", "bb");
+            Assert.Single(Regex.Matches(page, "<input type=\"file\"").Cast<Match>());
+            Assert.Contains("<input type=\"file\" name=\"files\" multiple=\"multiple\" />", page);
+            page = browser.PostFiles(FS + "Upload.aspx?SubPath=%2fdocs", Browser.Pairs("btnUpload", "上传"), "files", "a.txt", "aaaa", "files", "b.txt", "bb");
+            Assert.DoesNotContain("alert(", page);
             Assert.Contains("上传成功", page);
             Assert.Contains("已用：6Bytes", page);
             Assert.Equal("aaaa", File.ReadAllText(Path.Combine(browser.Home, "docs", "a.txt")));
@@ -29,10 +34,12 @@ namespace FSManager.Tests
         }
 
         [Fact]
-        public void UploadPastTheCapacityIsRefusedAndAFullSpaceHidesTheForm()
+        public void UploadWithNoFileOrPastTheCapacityIsRefusedAndAFullSpaceHidesTheForm()
         {
+            Assert.Contains("alert(\"请指定要上传的文件！\")", browser.PostFiles(FS + "Upload.aspx", Browser.Pairs("btnUpload", "上传"), "files", "", ""));
+
             string big = new string('x', 100 * 1024 * 1024 + 1);
-            string page = browser.PostFiles(FS + "Upload.aspx", Browser.Pairs("btnUpload", "上传"), "file1", "big.txt", big);
+            string page = browser.PostFiles(FS + "Upload.aspx", Browser.Pairs("btnUpload", "上传"), "files", "big.txt", big);
             Assert.Contains("空间不足！", page);
             Assert.False(File.Exists(Path.Combine(browser.Home, "big.txt")));
 

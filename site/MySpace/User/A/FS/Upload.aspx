@@ -12,11 +12,7 @@
 <asp:Literal ID="literalNote" runat="server" />
 <div id="divShowUpload" runat="server">
     <fs:PagePart ID="pagePart1" runat="server">
-        <div><input type="file" name="file1" /></div>
-        <div><input type="file" name="file2" /></div>
-        <div><input type="file" name="file3" /></div>
-        <div><input type="file" name="file4" /></div>
-        <div><input type="file" name="file5" /></div>
+        <div><input type="file" name="files" multiple="multiple" /></div>
         <asp:Button ID="btnUpload" runat="server" Text="上传" OnClick="btnUpload_Click" />
         <asp:Label ID="lblResult" runat="server" />
     </fs:PagePart>
