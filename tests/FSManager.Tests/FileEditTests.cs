@@ -35,6 +35,9 @@ namespace FSManager.Tests
             page = browser.PostBack(Edit, "txtFileContent", "改过了", "ddlFileEncodingList", "utf-8", "ddlWriteFileEncodingList", "utf-8", "btnSave", "x");
             Assert.Contains("已保存!", page);
             Assert.Equal("改过了", File.ReadAllText(Note, Encoding.UTF8).TrimEnd());
+
+            page = browser.PostBack(Edit, "txtFileContent", "改过了\r\n", "ddlFileEncodingList", "utf-8", "ddlWriteFileEncodingList", "utf-8", "btnSave", "x");
+            Assert.Equal("改过了\r\n", File.ReadAllText(Note, Encoding.UTF8));
         }
 
         [Fact]

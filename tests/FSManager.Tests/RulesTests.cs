@@ -92,5 +92,28 @@ namespace FSManager.Tests
             FSOperation.DeleteFs("Directory", dir + "\\moved");
             Assert.False(Directory.Exists(Path.Combine(dir, "moved")));
         }
+
+        [Fact]
+        public void MovingAFolderOntoAFullOneReplacesIt()
+        {
+            FSOperation.CopyFs("Directory", dir + "\\sub", dir + "\\dest");
+            FSOperation.MoveDirectory(Path.Combine(dir, "sub", "deep"), Path.Combine(dir, "dest"));
+            Assert.Equal(new[] { "c.txt" }, Array.ConvertAll(Directory.GetFileSystemEntries(Path.Combine(dir, "dest")), Path.GetFileName));
+        }
+
+        [Fact]
+        public void TextHelpersGiveBackWhatTheyTook()
+        {
+            Assert.Equal("中文 text", SecurityHelper.Decrypt(SecurityHelper.Encrypt("中文 text")));
+            Assert.Equal("Ab1", SecurityHelper.AscDecode(SecurityHelper.AscEncode("Ab1")));
+            Assert.Equal("it's\ta b", StringHelper.HtmlDecode(StringHelper.HtmlEncode("it's\ta b")));
+            Assert.Equal("ab-c", SecurityHelper.FiltrateSqlInjectionCharacters("a b'-c", "-"));
+            Assert.Equal("abc", SecurityHelper.FiltrateSqlInjectionCharacters("a b'-c", ""));
+            Assert.True(StringHelper.TheParameterIsInt32("2147483647"));
+            Assert.False(StringHelper.TheParameterIsInt32("2147483648"));
+            Assert.False(StringHelper.TheParameterIsInt32(""));
+            string[] digits = { "0", "1", "2", "3", "4", "5", "6", "7", "8", "9" };
+            Assert.NotEqual(StringHelper.GetRandomNumStr(20, digits), StringHelper.GetRandomNumStr(20, digits));
+        }
     }
 }

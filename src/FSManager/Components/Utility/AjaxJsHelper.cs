@@ -16,10 +16,9 @@ namespace FSManager.Components.Utility
 		public static void Alert(Control ctrl,String s)
 		{
 			// Double quotes are replaced because the message goes inside a JavaScript string that
-			// uses double quotes. Backslashes and line breaks are not changed. The empty script
-			// key is the same for every Alert method.
-			s = s.Replace("\"", "‘");
-			ScriptManager.RegisterStartupScript(ctrl,ctrl.GetType(),"","alert(\""+s+"\")", true);
+			// uses double quotes; the rest is escaped for that string. Each script gets its own key.
+			s = System.Web.HttpUtility.JavaScriptStringEncode(s.Replace("\"", "‘"));
+			ScriptManager.RegisterStartupScript(ctrl,ctrl.GetType(),Guid.NewGuid().ToString(),"alert(\""+s+"\")", true);
 		}
 		
 		/// <summary>
@@ -29,8 +28,8 @@ namespace FSManager.Components.Utility
 		/// <param name="s">警告信息</param>
 		public static void Alert_Back(Control ctrl, String s)
 		{
-			s = s.Replace("\"", "‘");
-			ScriptManager.RegisterStartupScript(ctrl,ctrl.GetType(),"","alert(\""+s
+			s = System.Web.HttpUtility.JavaScriptStringEncode(s.Replace("\"", "‘"));
+			ScriptManager.RegisterStartupScript(ctrl,ctrl.GetType(),Guid.NewGuid().ToString(),"alert(\""+s
 			                                    +"\");window.history.go(-1);", true);
 		}
 		
@@ -40,8 +39,8 @@ namespace FSManager.Components.Utility
 		/// <param name="ctrl">ajax控件，如ScriptManager</param>
 		public static void Alert_Close(Control ctrl, String s)
 		{
-			s = s.Replace("\"", "‘");
-			ScriptManager.RegisterStartupScript(ctrl,ctrl.GetType(),"","alert(\""+s+"\");window.close();", true);
+			s = System.Web.HttpUtility.JavaScriptStringEncode(s.Replace("\"", "‘"));
+			ScriptManager.RegisterStartupScript(ctrl,ctrl.GetType(),Guid.NewGuid().ToString(),"alert(\""+s+"\");window.close();", true);
 		}
 		
 		/// <summary>
@@ -50,12 +49,12 @@ namespace FSManager.Components.Utility
 		/// <param name="ctrl">ajax控件，如ScriptManager</param>
 		public static void Alert_Redirect(Control ctrl, String s, String targetUrl)
 		{
-			s = s.Replace("\"", "‘");
-			// targetUrl is put into the script string as it is given.
-			ScriptManager.RegisterStartupScript(ctrl, ctrl.GetType(),""
+			s = System.Web.HttpUtility.JavaScriptStringEncode(s.Replace("\"", "‘"));
+			// targetUrl is escaped for the script string too.
+			ScriptManager.RegisterStartupScript(ctrl, ctrl.GetType(),Guid.NewGuid().ToString()
 			                                    ,"alert(\""+s
 			                                    +"\");window.location.href=\""
-			                                    +targetUrl
+			                                    +System.Web.HttpUtility.JavaScriptStringEncode(targetUrl)
 			                                    +"\";", true
 			                                   );
 		}

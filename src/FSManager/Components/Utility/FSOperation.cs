@@ -96,7 +96,7 @@ namespace FSManager.Components.Utility
                 {
                     if (System.IO.Directory.Exists(destDirPath))
                     {
-                        System.IO.Directory.Delete(destDirPath);
+                        System.IO.Directory.Delete(destDirPath, true);
                     }
                     System.IO.Directory.Move(srcDirPath, destDirPath);
                 }
@@ -409,7 +409,7 @@ namespace FSManager.Components.Utility
             {
                 using (StreamWriter sw = new StreamWriter(filePath, false, System.Text.Encoding.GetEncoding(fileEncoding)))
                 {
-                    sw.WriteLine(fileSrcCode);
+                    sw.Write(fileSrcCode);
                     sw.Close();
                 }
             }
@@ -425,7 +425,7 @@ namespace FSManager.Components.Utility
             {
                 using (StreamWriter sw = new StreamWriter(filePath, false, Encoding.Default))
                 {
-                    sw.WriteLine(fileSrcCode);
+                    sw.Write(fileSrcCode);
                     sw.Close();
                 }
             }
@@ -441,7 +441,7 @@ namespace FSManager.Components.Utility
             {
                 using (StreamWriter sw = new StreamWriter(filePath, false, encoding))
                 {
-                    sw.WriteLine(fileSrcCode);
+                    sw.Write(fileSrcCode);
                     sw.Close();
                 }
             }

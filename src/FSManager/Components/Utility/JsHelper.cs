@@ -13,7 +13,7 @@ namespace FSManager.Components.Utility
 		/// </summary>
 		public static void Alert_Back(String s)
 		{
-			s = s.Replace("\"", "‘");
+			s = HttpUtility.JavaScriptStringEncode(s.Replace("\"", "‘"));
 			HttpContext.Current.Response.Write("<script type=\"text/javascript\">alert(\"" + s + "\");window.history.go(-1);</script>");
 		}
 
@@ -22,8 +22,8 @@ namespace FSManager.Components.Utility
 		/// </summary>
 		public static void Alert_Redirect(String s, String targetUrl)
 		{
-			s = s.Replace("\"", "‘");
-			HttpContext.Current.Response.Write("<script type=\"text/javascript\">alert(\"" + s + "\");window.location.href=\"" + targetUrl + "\";</script>");
+			s = HttpUtility.JavaScriptStringEncode(s.Replace("\"", "‘"));
+			HttpContext.Current.Response.Write("<script type=\"text/javascript\">alert(\"" + s + "\");window.location.href=\"" + HttpUtility.JavaScriptStringEncode(targetUrl) + "\";</script>");
 		}
 	}
 }

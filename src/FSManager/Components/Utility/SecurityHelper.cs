@@ -50,7 +50,7 @@ namespace FSManager.Components.Utility
                 string[] Valuleisoperator = { " ", "'", "\"", "*", "%", "=", "+", "-" };
                 for (int i = 0; i < Valuleisoperator.Length; i++)
                 {
-                    if (preclusiveChar!="" && Valuleisoperator[i]!=preclusiveChar)
+                    if (preclusiveChar=="" || Valuleisoperator[i]!=preclusiveChar)
                     {
                         str = str.Replace(Valuleisoperator[i], "");
                     }
@@ -249,17 +249,19 @@ namespace FSManager.Components.Utility
             {
                 byte[] Key = { 0x01, 0x23, 0x45, 0x67, 0x89, 0xAB, 0xCD, 0xEF };
                 byte[] IV = { 0x01, 0x23, 0x45, 0x67, 0x89, 0xAB, 0xCD, 0xEF };
-                byte[] byData = System.Text.Encoding.ASCII.GetBytes(str);
+                byte[] byData = System.Text.Encoding.UTF8.GetBytes(str);
                 ///声明缓冲区
-                MemoryStream Memory = new MemoryStream();
+                using (MemoryStream Memory = new MemoryStream())
                 ///声明加密提供
-                DESCryptoServiceProvider DES = new DESCryptoServiceProvider();
+                using (DESCryptoServiceProvider DES = new DESCryptoServiceProvider())
                 //声明加密流
-                CryptoStream Encryptor = new CryptoStream(Memory, DES.CreateEncryptor(Key, IV), CryptoStreamMode.Write);
-                Encryptor.Write(byData, 0, byData.Length);
-                Encryptor.FlushFinalBlock();
-                byte[] Date = Memory.GetBuffer();
-                return Convert.ToBase64String(Date, 0, (int)Memory.Length);
+                using (CryptoStream Encryptor = new CryptoStream(Memory, DES.CreateEncryptor(Key, IV), CryptoStreamMode.Write))
+                {
+                    Encryptor.Write(byData, 0, byData.Length);
+                    Encryptor.FlushFinalBlock();
+                    byte[] Date = Memory.GetBuffer();
+                    return Convert.ToBase64String(Date, 0, (int)Memory.Length);
+                }
             }
             return "";
         }
@@ -278,13 +280,15 @@ namespace FSManager.Components.Utility
                 //声明一个数组缓存池
                 byte[] byData = Convert.FromBase64String(str);
                 ///声明缓冲区
-                MemoryStream memory = new MemoryStream(byData, 0, byData.Length);
+                using (MemoryStream memory = new MemoryStream(byData, 0, byData.Length))
                 ///声明加密提供
-                DESCryptoServiceProvider DES = new DESCryptoServiceProvider();
+                using (DESCryptoServiceProvider DES = new DESCryptoServiceProvider())
                 //声明加密流
-                CryptoStream Decrptor = new CryptoStream(memory, DES.CreateDecryptor(Key, IV), CryptoStreamMode.Read);
-                System.IO.StreamReader dataReader = new System.IO.StreamReader(Decrptor);
-                return dataReader.ReadToEnd();
+                using (CryptoStream Decrptor = new CryptoStream(memory, DES.CreateDecryptor(Key, IV), CryptoStreamMode.Read))
+                using (System.IO.StreamReader dataReader = new System.IO.StreamReader(Decrptor))
+                {
+                    return dataReader.ReadToEnd();
+                }
             }
             return "";
 
@@ -323,7 +327,7 @@ namespace FSManager.Components.Utility
                 asiNum = asiNum + inType.ToString();
                 sbOutput.Append(asiNum);
             }
-            return sbOutput.ToString();
+            return str.Length.ToString().Length.ToString() + str.Length + sbOutput.ToString();
         }
 
         /// <summary>

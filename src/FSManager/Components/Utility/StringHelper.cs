@@ -17,7 +17,7 @@ namespace FSManager.Components.Utility
                 str = str.Replace(">", "&gt;");
                 str = str.Replace("\r", "");
                 str = str.Replace("\n", "<br>");
-                str = str.Replace("\'", "&#39");
+                str = str.Replace("\'", "&#39;");
                 str = str.Replace("\"", "&quot;");
                 str = str.Replace(" ", "&nbsp;");
                 str = str.Replace("\t", "&nbsp;&nbsp;&nbsp;");
@@ -44,8 +44,8 @@ namespace FSManager.Components.Utility
                 str = str.Replace("<br>", "\n");
                 str = str.Replace("&#39;", "\'");
                 str = str.Replace("&quot;", "\"");
-                str = str.Replace("&nbsp;", " ");
                 str = str.Replace("&nbsp;&nbsp;&nbsp;", "\t");
+                str = str.Replace("&nbsp;", " ");
             }
             else
             {
@@ -205,7 +205,7 @@ namespace FSManager.Components.Utility
             if (str != null)
             {
                 if (!(IsDigit(str))
-                    || str.Length > 10)
+                    || str.Length > 10 || !int.TryParse(str, out int value))
                 {
                     return false;
                 }
@@ -412,7 +412,7 @@ namespace FSManager.Components.Utility
         {
             string str = string.Empty;
             string[] numstr = numArray;
-            Random r = new System.Random(10000);
+            Random r = new System.Random();
 
             for (int i = 0; i < numLength; i++)
             {
