@@ -51,7 +51,7 @@ namespace FSManager.Components
                 {
 
                     // The sub-folder is counted into the same totals, and the folder itself is
-                    // counted by fsCount++ below.
+                    // counted by fsCount++ below; a count past the limit after the loop gives -1.
                     SubGetTotalFileLength(phyDirPath + "\\" + fileOrDirName, ref totalLength, ref fsCount, ref fileCount);
                 }
                 else//file
@@ -64,6 +64,10 @@ namespace FSManager.Components
                 fsCount++;
             }
 
+            if (fsCount > FileCountLimit)
+            {
+                return -1;//the limit was reached inside the last sub directory
+            }
             return totalLength;
 
 
@@ -114,6 +118,10 @@ namespace FSManager.Components
 
             totalFileCount = fileCount;
             totalFSObjCount = fsCount;
+            if (fsCount > FileCountLimit)
+            {
+                return -1;//the limit was reached inside the last sub directory
+            }
             return totalLength;
 
             
@@ -123,7 +131,7 @@ namespace FSManager.Components
         /// <summary>
         /// Adds this folder's files and sub-folders into the totals the caller passes in. When the
         /// limit is hit it stops without marking the result; the caller sees the limit on its next
-        /// check.
+        /// check or after its loop, as the count then passes the limit.
         /// </summary>
         private static void SubGetTotalFileLength(string phyDirPath,ref double totalLength,ref long fsCount,ref long fileCount)
         {
@@ -191,41 +199,42 @@ namespace FSManager.Components
             }
             
             ret = new Dictionary<string, string>();
-            XmlTextReader reader = new XmlTextReader(filePath);
-            // With no resolver, external DTDs and entities in the config file are not loaded.
-            reader.XmlResolver = null;
-            reader.MoveToContent();
-
-            //形成一段循环，循环一次获取一个结点信息
-            while (reader.Read())
+            using (XmlTextReader reader = new XmlTextReader(filePath))
             {
-                string str = reader.Name.ToLower();
-                if (str != string.Empty)
+                // With no resolver, external DTDs and entities in the config file are not loaded.
+                reader.XmlResolver = null;
+                reader.MoveToContent();
+
+                //形成一段循环，循环一次获取一个结点信息
+                while (reader.Read())
                 {
-                    if ((str == "item") && (reader.NodeType == XmlNodeType.Element))
+                    string str = reader.Name.ToLower();
+                    if (str != string.Empty)
                     {
+                        if ((str == "item") && (reader.NodeType == XmlNodeType.Element))
+                        {
 
-                        string type = reader.GetAttribute("type");
-                        string editPage= reader.GetAttribute("editpage");
-                        string target = reader.GetAttribute("target");
+                            string type = reader.GetAttribute("type");
+                            string editPage= reader.GetAttribute("editpage");
+                            string target = reader.GetAttribute("target");
 
-                        // A duplicate or missing type attribute makes Add throw. A missing
-                        // editpage attribute gives a value starting with "|", which is not empty,
-                        // so ShowFsName would use an empty page name.
-                        ret.Add(type, editPage+"|"+target);
-                    }
-                    if ((str == "item") && (reader.NodeType == XmlNodeType.EndElement))
-                    {
-                        // Reading stops at the first closing item tag, so only items before that
-                        // point are read. A self-closing item has no end element, so it does not
-                        // stop the loop.
-                        break;
+                            // A duplicate or missing type attribute makes Add throw, and the
+                            // reader is closed. A missing editpage attribute gives a value starting
+                            // with "|", which is not empty, so ShowFsName would use an empty page name.
+                            ret.Add(type, editPage+"|"+target);
+                        }
+                        if ((str != "item") && (reader.NodeType == XmlNodeType.EndElement))
+                        {
+                            // Reading stops at the closing tag of the list; closing item tags
+                            // do not stop it.
+                            break;
+                        }
                     }
                 }
+
+
+                reader.Close();
             }
-
-
-            reader.Close();
 
 
             CacheDependency cd = new CacheDependency(filePath);

@@ -34,15 +34,21 @@ namespace FSManager.Components
 			if (zlist[zlist.Length-1]!="")
 			{
 				ZipOutputStream zout=new ZipOutputStream(File.Create(ServerDir+zlist[zlist.Length-1])); 
-				for (int i=0;i<zlist.Length-1;i++)
+				try
 				{
-					if (zlist[i]!="")
+					for (int i=0;i<zlist.Length-1;i++)
 					{
-						AddZipEntry(zlist[i],zout,out zout);
+						if (zlist[i]!="")
+						{
+							AddZipEntry(zlist[i],zout,out zout);
+						}
 					}
+					zout.Finish();
 				}
-				zout.Finish();
-				zout.Close();
+				finally
+				{
+					zout.Close();
+				}
 			}
 		}
 		#endregion
@@ -83,14 +89,16 @@ namespace FSManager.Components
 				//设置压缩等级
 				NzipStream.SetLevel(9);
 				//读取文件
-				FileStream FS=File.OpenRead(path); 
-				byte[] b=new byte[FS.Length];
-				FS.Read(b, 0, b.Length);
-				//把文件添加到文件流里面
-				ZipEntry zinfo=new ZipEntry(ShortDir(path));
-				NzipStream.PutNextEntry(zinfo);
-				NzipStream.Write(b, 0, b.Length);
-				FS.Close();
+				using (FileStream FS=File.OpenRead(path))
+				{
+					byte[] b=new byte[FS.Length];
+					FS.Read(b, 0, b.Length);
+					//把文件添加到文件流里面
+					ZipEntry zinfo=new ZipEntry(ShortDir(path));
+					NzipStream.PutNextEntry(zinfo);
+					NzipStream.Write(b, 0, b.Length);
+					FS.Close();
+				}
 			}
 			zipStream=NzipStream;
 		}
@@ -149,7 +157,7 @@ namespace FSManager.Components
 										} 
 									} 
 								} 
-								catch{}
+								catch{ throw; }
 								finally 
 								{
 									streamWriter.Close();//关闭对象
@@ -221,7 +229,7 @@ namespace FSManager.Components
 										} 
 									} 
 								} 
-								catch{}
+								catch{ throw; }
 								finally 
 								{
 									streamWriter.Close();//关闭对象

@@ -179,7 +179,7 @@ namespace FSManager.Components.WebComponents
                     ShowNote();
                 }
 
-                if (this.userSpaceHomeDir.Length == 0)
+                if (string.IsNullOrEmpty(this.userSpaceHomeDir))
                 {
                     ShowNote();
                 }
@@ -378,8 +378,8 @@ namespace FSManager.Components.WebComponents
                 if (!string.IsNullOrEmpty(FSObjCountCookie["FSOBJ_COUNT"])
                     && !string.IsNullOrEmpty(FSObjCountCookie["FILE_COUNT"]))
                 {
-                    totalFSObjCount = int.Parse(FSObjCountCookie["FSOBJ_COUNT"]);
-                    totalFileCount = int.Parse(FSObjCountCookie["FILE_COUNT"]);
+                    int.TryParse(FSObjCountCookie["FSOBJ_COUNT"], out totalFSObjCount);
+                    int.TryParse(FSObjCountCookie["FILE_COUNT"], out totalFileCount);
                 }
             }
         }
@@ -400,9 +400,10 @@ namespace FSManager.Components.WebComponents
                     if (!string.IsNullOrEmpty(FSObjCountCookie["FSOBJ_COUNT"])
                         && !string.IsNullOrEmpty(FSObjCountCookie["FILE_COUNT"]))
                     {
-                        long totalFSObjCount = long.Parse(FSObjCountCookie["FSOBJ_COUNT"]);
+                        long totalFSObjCount;
 
-                        if (totalFSObjCount >= FSManager.Components.Config.SpaceConfig.GetMaxFSObjCountForFileManageOnline())
+                        if (long.TryParse(FSObjCountCookie["FSOBJ_COUNT"], out totalFSObjCount)
+                            && totalFSObjCount >= FSManager.Components.Config.SpaceConfig.GetMaxFSObjCountForFileManageOnline())
                         {
                             return true;
                         }
