@@ -19,7 +19,7 @@ public class DownLoad : BasePage
 	protected void Page_Load(object sender, System.EventArgs e)
 	{
 		// 在此处放置用户代码以初始化页面
-		string fsLink = Server.UrlDecode(Request.QueryString["FsLink"]);
+		string fsLink = Request.QueryString["FsLink"];
 		string fileName = string.Empty;
 
 

@@ -93,7 +93,8 @@ public class FileEdit : BasePage
 			}
 			catch (Exception ex)
 			{
-				this.txtFileContent.Text = "读取文件失败... " + ex.Message;
+				this.lblResult.Text = "读取文件失败... " + ex.Message;
+				this.btnSave.Enabled = false;//未读出的文件不能保存
 			}
 			
 			try
@@ -121,7 +122,7 @@ public class FileEdit : BasePage
 	public void btnSave_Click(System.Object sender, System.EventArgs e)
 	{
 		//如果选择的编码和选择要写入的新编码不一样，则弹出确认写入新编码窗口
-		if (this.ddlFileEncodingList.SelectedValue.ToLower() != this.ddlWriteFileEncodingList.SelectedValue)
+		if (this.ddlFileEncodingList.SelectedValue.ToLower() != this.ddlWriteFileEncodingList.SelectedValue.ToLower())
 		{
 			this.panelConfirm.Visible = true;
 			return;

@@ -33,7 +33,7 @@ public partial class RenameFs : BasePage
         #region 防路径跳转入侵
 
         if (srcFsPath.IndexOf("./") != -1 || srcFsPath.IndexOf("/.") != -1 || 
-            srcFsPath.IndexOf("\\.") != -1 || srcFsPath.IndexOf(".\\") != -1)
+            srcFsPath.IndexOf("\\.") != -1 || srcFsPath.IndexOf(".\\") != -1 || srcFsPath == "..")
         {
             JsHelper.Alert_Back("非法操作!");
             Response.End();

@@ -29,7 +29,7 @@ public partial class Upload : BasePage
         else
         {
             if (subPath.IndexOf("./") != -1 || subPath.IndexOf("/.") != -1 || 
-                subPath.IndexOf("\\.") != -1 || subPath.IndexOf(".\\") != -1)//防止恶意跳转
+                subPath.IndexOf("\\.") != -1 || subPath.IndexOf(".\\") != -1 || subPath == "..")//防止恶意跳转
             {
                 subPath = string.Empty;
             }
@@ -92,7 +92,7 @@ public partial class Upload : BasePage
                 usedRate.ToString("p") + "'></td><td width='" + completementaryRate.ToString("p") +
                 "' align='left'>" + usedRate.ToString("p") + "</td>";
         }
-        else if (usedRate > 0.5 && usedRate < 1)
+        else if (usedRate >= 0.5 && usedRate < 1)
         {
             this.literal1.Text = "<td style='border:solid 1px #ffffff;background-color:#c7e091;text-align:center;' width='" +
                 usedRate.ToString("p") + "'>" + usedRate.ToString("p") + "</td><td width='" + completementaryRate.ToString("p") + "'></td>";
@@ -132,6 +132,8 @@ public partial class Upload : BasePage
         try
         {
             long sizeOfFilesUploaded = 0;
+            int filesUploaded = 0;
+            string saveError = null;
 
             HttpFileCollection filesToUpload = Request.Files;
 
@@ -170,12 +172,16 @@ public partial class Upload : BasePage
                 {
                     singleFile.SaveAs(phyDestFile);
                     sizeOfFilesUploaded += singleFile.ContentLength;
+                    filesUploaded++;
                 }
-                catch//忽略该文件
-                { }
+                catch (Exception ex)//记下失败原因，继续上传其余的文件
+                {
+                    saveError = ex.Message;
+                }
             }
 
-            this.lblResult.Text = "上传成功，<a href=\"Route.aspx?SubPath=" + Server.UrlEncode(subPath) + "\">[返回查看]</a>";
+            this.lblResult.Text = saveError != null ? "服务器忙,上传失败,请稍后再试!" + saveError :
+                "上传成功，<a href=\"Route.aspx?SubPath=" + Server.UrlEncode(subPath) + "\">[返回查看]</a>";
 
             #region 写Cookie
 
@@ -183,7 +189,7 @@ public partial class Upload : BasePage
 
             this.spaceUsed = spaceUsedCurr;
 
-            RefreshFSObjCountInfo( filesToUpload.Count);
+            RefreshFSObjCountInfo(filesUploaded);
 
             RefreshSpaceUsedCookie(spaceUsedCurr);
             #endregion

@@ -61,6 +61,8 @@ namespace FSManager.Tests
             Assert.Contains("new.txt", browser.PostBack(FS + "Default.aspx?SubPath=/docs", "ctl00$RefreshBtn.x", "1", "ctl00$RefreshBtn.y", "1"));
 
             Assert.Contains("v1.txt", browser.Get(FS + "Route.aspx?SubPath=/docs/old"));
+            File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(browser.Home, "R&D")).FullName, "rd.txt"), "rd");
+            Assert.Contains("rd.txt", browser.Get(FS + "Route.aspx?SubPath=%2fR%26D"));
         }
 
         [Fact]
@@ -87,6 +89,7 @@ namespace FSManager.Tests
             page = browser.Get(FS + "SetFSSideBar.aspx?act=open&URL=Default.aspx");
             Assert.Contains("id=\"spacePanel\" style=\"display:block;", page);
             Assert.Contains("SpaceInfo.aspx", page);
+            Assert.Contains("id=\"spacePanel\" style=\"display:none;", browser.Get(FS + "SetFSSideBar.aspx?act=close"));
         }
 
         [Fact]
@@ -98,6 +101,10 @@ namespace FSManager.Tests
             Assert.Contains("空间容量：100MB", page);
             Assert.Contains("已用空间：2KB", page);
             Assert.Contains("剩余空间：100MB", page);
+
+            File.WriteAllText(Path.Combine(browser.Home, "half.bin"), new string('x', 50 * 1024 * 1024 - 2048));
+            browser.Login();
+            Assert.Contains("</td><td width=", browser.Get(FS + "SpaceInfo.aspx"));
         }
 
         [Fact]
@@ -129,6 +136,9 @@ namespace FSManager.Tests
             Assert.Contains("DownLoad.aspx?FsLink=docs%2fplan.txt", browser.Get(FS + "Default.aspx?SubPath=/docs"));
             Assert.Equal("plan", Encoding.UTF8.GetString(browser.GetBytes(FS + "DownLoad.aspx?FsLink=docs%2fplan.txt")));
             Assert.Contains("该文件不存在或者已经被删除!", browser.Get(FS + "DownLoad.aspx?FsLink=gone.txt"));
+            File.WriteAllText(Path.Combine(browser.Home, "docs", "a+b.txt"), "ab");
+            Assert.Contains("DownLoad.aspx?FsLink=docs%2fa%2bb.txt", browser.Get(FS + "Default.aspx?SubPath=/docs"));
+            Assert.Equal("ab", Encoding.UTF8.GetString(browser.GetBytes(FS + "DownLoad.aspx?FsLink=docs%2fa%2bb.txt")));
         }
     }
 }

@@ -81,7 +81,7 @@ namespace MSManager.Web
             }
             else
             {
-                if (subPath.IndexOf("./") != -1 || subPath.IndexOf("/.") != -1 || subPath.IndexOf("\\.") != -1 || subPath.IndexOf(".\\") != -1)
+                if (subPath.IndexOf("./") != -1 || subPath.IndexOf("/.") != -1 || subPath.IndexOf("\\.") != -1 || subPath.IndexOf(".\\") != -1 || subPath == "..")
                 {
                     subPath = string.Empty;
                 }

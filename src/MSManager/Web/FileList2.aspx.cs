@@ -178,7 +178,7 @@ namespace MSManager.Web
             else
             {
                 //如果输入了.或..则清空
-                if (subPath.IndexOf("./") != -1 || subPath.IndexOf("/.") != -1 || subPath.IndexOf("\\.") != -1 || subPath.IndexOf(".\\") != -1)
+                if (subPath.IndexOf("./") != -1 || subPath.IndexOf("/.") != -1 || subPath.IndexOf("\\.") != -1 || subPath.IndexOf(".\\") != -1 || subPath == "..")
                 {
                     subPath = string.Empty;
                 }

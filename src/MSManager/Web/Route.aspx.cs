@@ -17,7 +17,7 @@ namespace MSManager.Web
         protected void Page_Load(object sender, EventArgs e)
         {
             string subPath = Request.QueryString["SubPath"];
-            Response.Redirect("Default.aspx?SubPath=" + subPath, true);
+            Response.Redirect("Default.aspx?SubPath=" + Server.UrlEncode(subPath), true);
         }
     }
 }

@@ -38,6 +38,11 @@ namespace MSManager.Web
                 Response.Cookies.Add(cookieSideBarState);
             }
 
+            if (url == null || System.Text.RegularExpressions.Regex.IsMatch(url, @"^([/\\]{2}|[^/?#]*:)"))
+            {
+                url = "Default.aspx";//只转向本站内的地址
+            }
+
             Response.Redirect(url, true);
 
         }

@@ -49,7 +49,7 @@ namespace MSManager.Web
                     usedRate.ToString("p") + "'></td><td width='" + completementaryRate.ToString("p") + 
                     "' align='left'>" + usedRate.ToString("p") +"</td>";
             }
-            else if (usedRate > 0.5 && usedRate < 1)
+            else if (usedRate >= 0.5 && usedRate < 1)
             {
                 this.literal1.Text = "<td style='border:solid 1px #ffffff;background-color:#c7e091;text-align:center;' width='" + 
                     usedRate.ToString("p") + "'>" + usedRate.ToString("p") + "</td><td width='" + completementaryRate.ToString("p") + "'></td>";

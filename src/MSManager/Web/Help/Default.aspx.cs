@@ -25,7 +25,7 @@ namespace MSManager.Web.Help
             string filelistStyle = "1";//默认为列表样式：1
             HttpCookie cookieFileListStyle = Request.Cookies[cookiesNameOfStyle];
 
-            if (cookieFileListStyle == null || string.IsNullOrEmpty(cookieFileListStyle.Value))
+            if (cookieFileListStyle == null || cookieFileListStyle.Value != "2")
             {
                 filelistStyle = "1";
             }

@@ -40,7 +40,7 @@ namespace MSManager.Web.Upload3
                 subPath = string.Empty;
             }
             // 异常处理   
-            else if (subPath.IndexOf("./") != -1 || subPath.IndexOf("/.") != -1 || subPath.IndexOf("\\.") != -1 || subPath.IndexOf(".\\") != -1)
+            else if (subPath.IndexOf("./") != -1 || subPath.IndexOf("/.") != -1 || subPath.IndexOf("\\.") != -1 || subPath.IndexOf(".\\") != -1 || subPath == "..")
             {
                 subPath = string.Empty;
             }
@@ -226,7 +226,12 @@ namespace MSManager.Web.Upload3
                 string delFileFullPath = Path.GetFullPath(delFilePath);
                 if (delFileFullPath.StartsWith(folderFullPath, StringComparison.OrdinalIgnoreCase) && File.Exists(delFileFullPath))
                 {
+                    double d = spaceUsed - new FileInfo(delFileFullPath).Length;
                     File.Delete(delFileFullPath);
+                    this.spaceUsed = d;
+                    RefreshSpaceUsedCookie(d);
+                    RefreshFSObjCountInfo(-1);
+                    ReloadSpaceInfo();
                 }
             }
             catch { }

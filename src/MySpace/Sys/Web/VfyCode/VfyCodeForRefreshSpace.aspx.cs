@@ -28,17 +28,21 @@ namespace MySpace.Sys.Web.VfyCode
             
             vfyCode = Session[sessionKey].ToString();
             //画图 
-            System.Drawing.Bitmap oBmp = new System.Drawing.Bitmap(42, 16);
-            System.Drawing.Graphics oGraphic = System.Drawing.Graphics.FromImage(oBmp);
-            oGraphic.Clear(System.Drawing.Color.White); // 清除画面，填充背景  
-            oGraphic.DrawString(vfyCode, new System.Drawing.Font("Arial", 12), new System.Drawing.SolidBrush(System.Drawing.Color.Black), 0, 0);
-            System.IO.MemoryStream oStream = new System.IO.MemoryStream();
-            oBmp.Save(oStream, System.Drawing.Imaging.ImageFormat.Png);
+            using (System.Drawing.Bitmap oBmp = new System.Drawing.Bitmap(42, 16))
+            using (System.Drawing.Graphics oGraphic = System.Drawing.Graphics.FromImage(oBmp))
+            using (System.Drawing.Font oFont = new System.Drawing.Font("Arial", 12))
+            using (System.Drawing.SolidBrush oBrush = new System.Drawing.SolidBrush(System.Drawing.Color.Black))
+            using (System.IO.MemoryStream oStream = new System.IO.MemoryStream())
+            {
+                oGraphic.Clear(System.Drawing.Color.White); // 清除画面，填充背景  
+                oGraphic.DrawString(vfyCode, oFont, oBrush, 0, 0);
+                oBmp.Save(oStream, System.Drawing.Imaging.ImageFormat.Png);
 
-            Response.ClearContent();
-            Response.ContentType = "image/png";
-            Response.BinaryWrite(oStream.ToArray());
-            Response.End();
+                Response.ClearContent();
+                Response.ContentType = "image/png";
+                Response.BinaryWrite(oStream.ToArray());
+                Response.End();
+            }
         }
     }
 }

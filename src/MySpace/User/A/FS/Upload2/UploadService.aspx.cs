@@ -30,7 +30,7 @@ namespace MySpace.User.A.FS.Upload2
             else
             {
                 if (subPath.IndexOf("./") != -1 || subPath.IndexOf("/.") != -1 || 
-                    subPath.IndexOf("\\.") != -1 || subPath.IndexOf(".\\") != -1)//防止恶意跳转
+                    subPath.IndexOf("\\.") != -1 || subPath.IndexOf(".\\") != -1 || subPath == "..")//防止恶意跳转
                 {
                     subPath = string.Empty;
                 }
