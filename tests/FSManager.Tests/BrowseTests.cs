@@ -61,6 +61,7 @@ namespace FSManager.Tests
             Assert.Contains("new.txt", browser.PostBack(FS + "Default.aspx?SubPath=/docs", "ctl00$RefreshBtn.x", "1", "ctl00$RefreshBtn.y", "1"));
 
             Assert.Contains("v1.txt", browser.Get(FS + "Route.aspx?SubPath=/docs/old"));
+            Assert.Contains("readme.txt", browser.Get(FS + "Default.aspx?CmdName=ToPrevDirectory"));
             File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(browser.Home, "R&D")).FullName, "rd.txt"), "rd");
             Assert.Contains("rd.txt", browser.Get(FS + "Route.aspx?SubPath=%2fR%26D"));
         }

@@ -132,6 +132,13 @@ namespace FSManager.Tests
             Act(List + "?SubPath=/target", "pas");
             Assert.Equal("plan", File.ReadAllText(Home("target", "plan.txt")));
             Assert.False(File.Exists(Home("docs", "plan.txt")));
+
+            Directory.CreateDirectory(Home("docs2"));
+            Act(List, "copy", "docs");
+            Act(List + "?SubPath=/docs2", "pas");
+            Assert.True(Directory.Exists(Home("docs2", "docs", "old")));
+            Assert.Contains("无法操作：目标文件夹和源文件夹相同!", Act(List + "?SubPath=/docs/old", "pas"));
+            Assert.False(Directory.Exists(Home("docs", "old", "docs")));
         }
     
         [Theory]
@@ -157,6 +164,11 @@ namespace FSManager.Tests
             Assert.Equal("plan", File.ReadAllText(Home("target", "pack(1)", "docs", "plan.txt")));
 
             Assert.Contains("要解压的文件既不是zip格式也不是rar格式！", Click(List, "btnUnzip", new[] { "readme.txt" }, "ctl00$rbnUnzipLocation", "current"));
+
+            File.WriteAllText(Home("bad.zip"), "not a zip");
+            page = Click(List, "btnUnzip", new[] { "bad.zip" }, "ctl00$rbnUnzipLocation", "current");
+            Assert.Contains("解压失败", page);
+            Assert.DoesNotContain("解压完成！", page);
         }
     
         [Theory]
@@ -175,6 +187,15 @@ namespace FSManager.Tests
             Assert.False(Directory.Exists(Home("pack(1)")));
 
             Assert.Contains("文件夹[ pack ]已经存在，请解压到其它目录！", Click(List, "btnUnzip", new[] { "pack.rar" }, "ctl00$rbnUnzipLocation", "current"));
+
+            Directory.CreateDirectory(Home("my docs"));
+            File.Copy(Home("pack.rar"), Home("my docs", "pack.rar"));
+            Assert.Contains("解压完成！", Click(List + "?SubPath=/my docs", "btnUnzip", new[] { "pack.rar" }, "ctl00$rbnUnzipLocation", "current"));
+            Assert.Equal("plan", File.ReadAllText(Home("my docs", "pack", "docs", "plan.txt")));
+
+            new ICSharpCode.SharpZipLib.Zip.FastZip().CreateZip(Home("up.rar"), Home("docs", "old"), false, null);
+            Assert.Contains("解压完成！", Click(List, "btnUnzip", new[] { "up.rar" }, "ctl00$rbnUnzipLocation", "current"));
+            Assert.Equal("v1", File.ReadAllText(Home("up", "v1.txt")));
         }
     }
 }

@@ -11,6 +11,19 @@ namespace FSManager.Components
     public class Helper
     {
         /// <summary>
+        /// 在线压缩、解压时等待WinRAR的最长时间（毫秒）
+        /// </summary>
+        public const int ArchiverTimeout = 10 * 60 * 1000;
+
+        /// <summary>
+        /// 获取服务器上文件的大小，文件不存在时为0
+        /// </summary>
+        public static long GetFileLength(string phyFilePath)
+        {
+            return File.Exists(phyFilePath) ? new FileInfo(phyFilePath).Length : 0;
+        }
+
+        /// <summary>
         /// 文件个数限制
         /// </summary>
         public static long FileCountLimit

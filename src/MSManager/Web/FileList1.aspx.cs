@@ -117,7 +117,7 @@ namespace MSManager.Web
 
             int isActOpreate = 0;//是否执行了如粘贴、创建文件等操作
             string cmdName = Request.QueryString["CmdName"];
-            string tmpSubPath = Request.QueryString["SubPath"];
+            string tmpSubPath = subPath;//已清理过的子路径
             if (!string.IsNullOrEmpty(cmdName) )
             {
                 isActOpreate = 1;
@@ -432,6 +432,7 @@ namespace MSManager.Web
                 double incBytes_v2 = 0;//此次操作中新增加的空间占用容量
                 long incSubFolderNum_v2 = 0;//文件夹新增数量
                 long incFileNum_v2 = 0;//文件(不包括文件夹内的文件)新增数量
+                bool pasteFailed = false;//粘贴失败时显示出错提示，不再转向
                                            
                 string action = Session["Action"].ToString();
                 DataTable tmpDtb = (DataTable)Session["TmpDataTable"];
@@ -478,7 +479,7 @@ namespace MSManager.Web
                                 Response.End();
                             }
                         }
-                        else if (destPhyPath.IndexOf(sourcePhyPath) != -1 && (destPhyPath.Length > sourcePhyPath.Length) )
+                        else if (Path.GetFullPath(destPhyPath).StartsWith(Path.GetFullPath(sourcePhyPath) + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
                         {
                             JsHelper.Alert_Back("无法操作：目标文件夹和源文件夹相同!");
                             Response.End();
@@ -506,7 +507,9 @@ namespace MSManager.Web
                         }
                         catch (Exception)
                         {
+                            incBytes_v2 -= fileTotSize;//未粘贴的项不计入
                             JsHelper.Alert_Back("服务器忙，操作失败，请稍后再试！");
+                            pasteFailed = true;
                             break;
                         }
                     }
@@ -546,7 +549,9 @@ namespace MSManager.Web
                         }
                         catch (Exception)
                         {
+                            incBytes_v2 -= fileTotSize;//未粘贴的项不计入
                             JsHelper.Alert_Back("服务器忙，操作失败，请稍后再试！");
+                            pasteFailed = true;
                             break;
                         }
                        
@@ -568,7 +573,10 @@ namespace MSManager.Web
                     //刷新当前文件（夹）总数信息
                     RefreshFSObjCountInfoForAdded(incSubFolderNum_v2, incFileNum_v2);
                 }
-
+                if (pasteFailed)
+                {
+                    Response.End();
+                }
 
 
 
@@ -637,7 +645,7 @@ namespace MSManager.Web
 
                     if (fsType.ToUpper() != Enums.FsType.Directory.ToString().ToUpper())
                     {
-                        long fsNum = long.Parse(detail[2]);
+                        long fsNum = Helper.GetFileLength(currPhyDir + "\\" + fsName);
                         drow["FsSize"] = fsNum;
                     }
                     else
@@ -650,6 +658,8 @@ namespace MSManager.Web
                         }
                         catch
                         {
+                            JsHelper.Alert_Back("服务器忙，操作失败，请稍后再试！");
+                            Response.End();
                         }
                     }
                     tmpDtb.Rows.Add(drow);
@@ -690,6 +700,7 @@ namespace MSManager.Web
                 double deleteTotBytes = 0;//本次删除操作所减轻的磁盘负担（其实就是所删除的全部文件的大小)，单位字节
                 long deleteFileNum = 0;
                 long deleteDirNum = 0;
+                bool deleteFailed = false;//删除失败时显示出错提示，不再转向
                 for (int i = 0; i < fsInfoArr.Length; i++)
                 {
                     string[] detail = fsInfoArr[i].Split('|');
@@ -702,10 +713,12 @@ namespace MSManager.Web
                         JsHelper.Alert_Back("无法操作：路径无效!");
                         Response.End();
                     }
+                    double deleteTotBytesBefore = deleteTotBytes;
+                    long deleteFileNumBefore = deleteFileNum, deleteDirNumBefore = deleteDirNum;
                     //此文件夹和其内的文件的文件的总大小
                     if (fsType.ToUpper() != Enums.FsType.Directory.ToString().ToUpper())
                     {
-                        long deleteFileSize = long.Parse(detail[2]);
+                        long deleteFileSize = Helper.GetFileLength(fsPath);
                         deleteTotBytes += deleteFileSize;//累加删除的文件大小
                         ++deleteFileNum;//删除的文件数量加1
                         ++deleteDirNum;
@@ -734,7 +747,11 @@ namespace MSManager.Web
                     }
                     catch (Exception)
                     {
+                        deleteTotBytes = deleteTotBytesBefore;//未删除的项不计入
+                        deleteFileNum = deleteFileNumBefore;
+                        deleteDirNum = deleteDirNumBefore;
                         JsHelper.Alert_Back("服务器忙，操作失败，请稍后再试！");
+                        deleteFailed = true;
                     }
 
 
@@ -753,7 +770,10 @@ namespace MSManager.Web
 
                     RefreshFSObjCountInfoForDelete(deleteDirNum, deleteFileNum);
                 }
-
+                if (deleteFailed)
+                {
+                    Response.End();
+                }
 
                 Response.Redirect(pageName + "?SubPath=" + Server.UrlEncode(subPath), true);
             }
@@ -834,7 +854,7 @@ namespace MSManager.Web
                 }
                 if (fsType.ToUpper() != Enums.FsType.Directory.ToString().ToUpper())
                 {
-                    long fsSize = long.Parse(detail[2]);
+                    long fsSize = Helper.GetFileLength(fsPhyPath);
                     totSize += fsSize;
                 }
                 else
@@ -924,8 +944,12 @@ namespace MSManager.Web
                     p.StartInfo = startInfo;
                     //启动进程
                     p.Start();
-                    //等待进程直到直到退出
-                    p.WaitForExit();
+                    //等待进程直到直到退出，超时则结束它
+                    if (!p.WaitForExit(Helper.ArchiverTimeout))
+                    {
+                        p.Kill();
+                        throw new TimeoutException("WinRAR");
+                    }
                     //释放WinRAR进程及其所有资源
                     p.Close();
                      
@@ -992,7 +1016,7 @@ namespace MSManager.Web
             string[] detail = fsInfoArr[0].Split('|');
             string fsType = detail[1];
             string oldUnzipFileName = Request.Form["fsName" + detail[0]];
-            long oldUnzipFileSize = long.Parse(detail[2]);
+            long oldUnzipFileSize = Helper.GetFileLength(currPhyDir + "\\" + oldUnzipFileName);
             string fileExtension = string.Empty;
             if (oldUnzipFileName.IndexOf(".") == -1)
             {
@@ -1124,7 +1148,7 @@ namespace MSManager.Web
                     Reg.Close();
                     sCommand = sCommand.Substring(1, sCommand.Length - 7);
 
-                    string cmdArgs = "X \"" + serverDir + oldUnzipFileName.Replace("\"", "") + "\" " + Path.GetFullPath(tmpDirPath) + "   -y";
+                    string cmdArgs = "X \"" + serverDir + oldUnzipFileName.Replace("\"", "") + "\" \"" + Path.GetFullPath(tmpDirPath) + "\"   -y";
 
                     ProcessStartInfo startInfo = new ProcessStartInfo();
                     startInfo.FileName = sCommand;
@@ -1138,8 +1162,12 @@ namespace MSManager.Web
                     p.StartInfo = startInfo;
                     //启动进程
                     p.Start();
-                    //等待进程直到直到退出
-                    p.WaitForExit();
+                    //等待进程直到直到退出，超时则结束它
+                    if (!p.WaitForExit(Helper.ArchiverTimeout))
+                    {
+                        p.Kill();
+                        throw new TimeoutException("WinRAR");
+                    }
                     //释放WinRAR进程及其所有资源
                     p.Close();
 
@@ -1155,9 +1183,14 @@ namespace MSManager.Web
                             Directory.Move(tmpDirPath_v2, realDirPath_v2);
                             Directory.Delete(tmpDirPath, true);//删除临时文件夹
                         }
+                        else//压缩包内是相对路径时，临时文件夹即是解压出的内容
+                        {
+                            Directory.Move(tmpDirPath, realDirPath_v2);
+                        }
                     }
                     catch (Exception)
                     {
+                        throw;
                     }
                     ReloadSpaceUsed();
                     AjaxJsHelper.Alert_Redirect(UpdatePanel_For_Unzip, "解压完成！", pageName + "?SubPath=" + Server.UrlEncode(subPath));
@@ -1457,6 +1490,7 @@ namespace MSManager.Web
             }
             catch
             {
+                return;//统计失败时保留原有的值
             }
 
             RefreshSpaceUsedCookie(tmpTotSpace);

@@ -492,6 +492,7 @@ namespace MSManager.Web
                 double totalDirLength = 0;     //文件夹文件总大小
                 long noUsedVariableFileCount = 0;
                 long FileCount = 0;      //文件个数
+                bool pasteFailed = false;//粘贴失败时显示出错提示，不再转向
 
                 string action = Session["Action"].ToString();
                 DataTable dt = (DataTable)Session["TmpDataTable"];
@@ -514,9 +515,8 @@ namespace MSManager.Web
                     if (type == FsType.Directory.ToString())
                     {
                         // The stored path is relative to the root, and the extra separator is
-                        // harmless once GetFullPath or the Windows API resolves the path. It does
-                        // make the plain string comparison with destDir below depend on both paths
-                        // being built the same way.
+                        // harmless once GetFullPath or the Windows API resolves the path, so the
+                        // comparisons with destDir below resolve both paths first.
                         string sourceDir = rootPhyDir + "\\" + path;
                         string destDir = rootPhyDir + @"\" + subPath + @"\" + name;
                         sourceDir = sourceDir.Replace("/", @"\");
@@ -541,7 +541,7 @@ namespace MSManager.Web
                                 Response.End();
                             }
                         }
-                        else if (destDir.IndexOf(sourceDir) != -1 && destDir.Length > sourceDir.Length)
+                        else if (Path.GetFullPath(destDir).StartsWith(Path.GetFullPath(sourceDir) + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
                         {
                             JsHelper.Alert_Back("无法操作：目标文件夹和源文件夹相同!");
                             Response.End();
@@ -564,9 +564,11 @@ namespace MSManager.Web
                         }
                         catch (Exception err)
                         {
+                            totalDirLength -= size;//未粘贴的项不计入
                             JsHelper.Alert_Back("服务器忙，操作失败，请稍后再试！");
                             // The first failure stops the loop. Items already processed stay
-                            // pasted and, for a copy, are still added to the space totals below.
+                            // pasted and, for a copy, are added to the space totals below.
+                            pasteFailed = true;
                             break;
                         }
                     }
@@ -603,7 +605,9 @@ namespace MSManager.Web
                         }
                         catch (Exception err)
                         {
+                            totalDirLength -= size;//未粘贴的项不计入
                             JsHelper.Alert_Back("服务器忙，操作失败，请稍后再试！");
+                            pasteFailed = true;
                             break;
                         }
                         FileCount++;
@@ -622,6 +626,10 @@ namespace MSManager.Web
                     RefreshSpaceUsedCookie(newSpaceUsed);
 
                     RefreshFSObjCountInfoForAdded(noUsedVariableFileCount, FileCount);
+                }
+                if (pasteFailed)
+                {
+                    Response.End();
                 }
 
                 //刷新浏览列表
@@ -700,9 +708,7 @@ namespace MSManager.Web
 
                     if (type.ToUpper() != FsType.Directory.ToString().ToUpper())
                     {
-                        // For files, the size comes from the posted value rather than from the
-                        // disk. A non-numeric value throws here.
-                        long fLen = long.Parse(s[2]);//文件夹文件总长度
+                        long fLen = Helper.GetFileLength(currPhyDir + "\\" + name);//文件总长度
                         dr["FsSize"] = fLen;
                     }
                     else
@@ -711,11 +717,13 @@ namespace MSManager.Web
                         {
                             string file_dir = currPhyDir + "\\" + name;
                             double panelTotalLen = Helper.GetTotalFileLength(file_dir);//文件夹文件总长度
-                            // A folder whose size cannot be measured is kept with an empty FsSize.
-                            // Convert.ToInt64 on a DBNull value during paste then throws.
                             dr["FsSize"] = panelTotalLen;
                         }
-                        catch { }
+                        catch
+                        {
+                            JsHelper.Alert_Back("服务器忙，操作失败，请稍后再试！");
+                            Response.End();
+                        }
                     }
 
                     dt.Rows.Add(dr);
@@ -758,6 +766,7 @@ namespace MSManager.Web
                 double delTotalLen = 0;    //要删除的文件或文件夹的总大小
                 long delFSObjNum = 0;   //要删除的文件或文件夹的数量
                 long delFNum = 0;       //要删除的文件数量
+                bool deleteFailed = false;//删除失败时显示出错提示，不再转向
 
                 for (int i = 0; i < arr_chks.Length; i++)
                 {
@@ -771,11 +780,13 @@ namespace MSManager.Web
                         Response.End();
                     }
 
+                    double delTotalLenBefore = delTotalLen;
+                    long delFSObjNumBefore = delFSObjNum, delFNumBefore = delFNum;
                     //删除的时候统计文件和文件夹的数量及总大小
                     //文件：当前文件大小，当前文件数目，当前文件和文件夹数目都增加1
                     if (type.ToUpper() != FsType.Directory.ToString().ToUpper())
                     {
-                        long fLen = long.Parse(s[2]);//文件夹文件总长度
+                        long fLen = Helper.GetFileLength(file_dir);//文件总长度
                         delTotalLen += fLen;
                         delFNum++;
                         delFSObjNum++;
@@ -798,14 +809,18 @@ namespace MSManager.Web
                     }
 
                     // Deletion is attempted even when the size count above failed. A failed delete
-                    // only shows an alert, and the loop carries on with the next item.
+                    // is left out of the totals, and the loop carries on with the next item.
                     try
                     {
                         FSOperation.DeleteFs(type, file_dir);//前者用以判断是文件还是文件夹，后者用以完全限定文件或文件夹路径
                     }
                     catch (Exception err)
                     {
+                        delTotalLen = delTotalLenBefore;
+                        delFSObjNum = delFSObjNumBefore;
+                        delFNum = delFNumBefore;
                         JsHelper.Alert_Back("服务器忙，操作失败，请稍后再试！");
+                        deleteFailed = true;
                     }
 
                 }
@@ -823,6 +838,10 @@ namespace MSManager.Web
                     RefreshSpaceUsedCookie(newSpaceUsed);
 
                     RefreshFSObjCountInfoForDelete(delFSObjNum, delFNum);
+                }
+                if (deleteFailed)
+                {
+                    Response.End();
                 }
 
                 Response.Redirect(pageName + "&SubPath=" + Server.UrlEncode(subPath), true);
@@ -896,7 +915,7 @@ namespace MSManager.Web
                 }
                 if (type.ToUpper() != FsType.Directory.ToString().ToUpper())
                 {
-                    long fLen = long.Parse(s[2]);//文件夹文件总长度
+                    long fLen = Helper.GetFileLength(file_dir);//文件总长度
                     zipTotalLen += fLen;
                 }
                 else
@@ -983,7 +1002,11 @@ namespace MSManager.Web
                     proc.StartInfo = p;
                     proc.Start();
                     //下面两语句的作用是让在proc进程完比如文件压缩完毕后才执行下面的alert弹出压缩成功的提示语句，如果没有文件压缩操作，是不会执行后面的等待处理的
-                    proc.WaitForExit();
+                    if (!proc.WaitForExit(Helper.ArchiverTimeout))//超时则结束WinRAR
+                    {
+                        proc.Kill();
+                        throw new TimeoutException("WinRAR");
+                    }
                     proc.Close();
 
                     ReloadSpaceUsed();
@@ -1083,9 +1106,9 @@ namespace MSManager.Web
             string[] s = arr_chks[0].Split(new char[] { '|' });
             string type = s[1];
             string name = Request.Form["fsName" + (string)s[0]];
-            // The limit is applied to the archive size posted by the browser, not to the size of
+            // The limit is applied to the archive's size on the server, not to the size of
             // the extracted content.
-            long unZipTotalLen = long.Parse(s[2]);
+            long unZipTotalLen = Helper.GetFileLength(currPhyDir + "\\" + name);
 
             string unzipType = string.Empty;
             if (name.IndexOf(".") == -1)
@@ -1165,10 +1188,9 @@ namespace MSManager.Web
                 catch (Exception err)
                 {
                     AjaxJsHelper.Alert(UpdatePanel_For_Unzip, "解压失败，可能是由于文件过大或zip文件的版本问题！！");
+                    return;
                 }
 
-                // The space recount and the success redirect run even after the failure alert
-                // above.
                 ReloadSpaceUsed();
                 AjaxJsHelper.Alert_Redirect(UpdatePanel_For_Unzip, "解压完成！", pageName + "&SubPath=" + Server.UrlEncode(subPath));
                 return;
@@ -1229,15 +1251,19 @@ namespace MSManager.Web
                     proc.StartInfo = p;
                     proc.Start();
                     //下面两语句的作用是让在proc进程完比如文件解压完毕后才执行下面的alert弹出解压成功的提示语句
-                    proc.WaitForExit();
+                    if (!proc.WaitForExit(Helper.ArchiverTimeout))//超时则结束WinRAR
+                    {
+                        proc.Kill();
+                        throw new TimeoutException("WinRAR");
+                    }
                     proc.Close();
 
                     // Paths are handed to WinRAR as absolute paths when this page builds a rar.
                     // The extracted tree therefore sits under the temporary folder, followed by
                     // the user root minus its path root (the drive prefix such as "D:\"). That
                     // subtree is moved to the final folder, and the temporary folder
-                    // is then removed. If the subtree is absent, the temporary folder is left in
-                    // place.
+                    // is then removed. If the subtree is absent (an archive of relative paths),
+                    // the temporary folder itself becomes the final folder.
                     string tmpDir1 = _basePath2 + userSpaceWWWROOTDir.Substring(Path.GetPathRoot(userSpaceWWWROOTDir).Length);
                     string tmpDir2 = _dstPath;
 
@@ -1248,8 +1274,12 @@ namespace MSManager.Web
                             Directory.Move(tmpDir1, tmpDir2);
                             Directory.Delete(_basePath2, true);
                         }
+                        else
+                        {
+                            Directory.Move(_basePath2, tmpDir2);
+                        }
                     }
-                    catch (Exception err) { }
+                    catch (Exception err) { throw; }
 
                     ReloadSpaceUsed();
 
@@ -1533,12 +1563,12 @@ namespace MSManager.Web
             long dCount = 0;  //文件夹数
             try
             {
-                // If the recount fails, the totals are written as zero.
+                // If the recount fails, the stored totals are kept.
                 _space = FSManager.Components.User.GetUserSpaceWWWROOTDirSpaceUsed(userSpaceWWWROOTDir, ref fCount, ref dCount);
             }
             catch
             {
-
+                return;
             }
             //刷新浏览器cookie中表示用户空间使用大小
             RefreshSpaceUsedCookie(_space);
