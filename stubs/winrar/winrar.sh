@@ -5,7 +5,7 @@
 #   a "<archive>" "<item>" ... -r   writes the archive of the items, each stored under its full path
 #                                   without the root, as WinRAR stores it; no free program writes
 #                                   RAR, so this writes a zip-format archive under the name given.
-#   X "<archive>" <folder>\ -y      extracts the archive (RAR included) into the folder, with the
+#   X "<archive>" "<folder>\" -y    extracts the archive (RAR included) into the folder, with the
 #                                   paths stored in it.
 set -e
 command=$1; shift

@@ -74,6 +74,7 @@ namespace FSManager.Tests
             Assert.Contains("thumbList", page);
             Assert.Contains("readme.txt", page);
             Assert.Contains("共 <b>1</b> 文个件夹，<b>1</b> 个文件", page);
+            Assert.Contains("readme.txt", browser.Get(FS + "Default.aspx?CmdName=ToPrevDirectory"));
 
             page = browser.Get(FS + "Switcher.aspx?Style=1");
             Assert.DoesNotContain("thumbList", page);

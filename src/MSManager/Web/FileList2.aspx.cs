@@ -198,13 +198,12 @@ namespace MSManager.Web
             dtb = new FsEntity().Tables[0]; //文件体系数据源表
             int YouWantTo = 0;
             string para_CmdName = Request.QueryString["CmdName"]; //获取执行的命令
-            string para_SubPath = Request.QueryString["SubPath"]; //目标目录
+            string para_SubPath = subPath; //目标目录（已清理过的子路径）
             if (!string.IsNullOrEmpty(para_CmdName))
             {
                 YouWantTo = 1;
-                // When a command is given in the query string, subPath takes the raw query value
-                // again, undoing the "." clean-up above. currPhyDir was already built from the
-                // cleaned value.
+                // When a command is given in the query string, subPath keeps the value cleaned
+                // above, the one currPhyDir was built from.
                 subPath = para_SubPath;
             }
 
