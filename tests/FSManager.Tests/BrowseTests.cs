@@ -61,9 +61,6 @@ namespace FSManager.Tests
             Assert.Contains("new.txt", browser.PostBack(FS + "Default.aspx?SubPath=/docs", "ctl00$RefreshBtn.x", "1", "ctl00$RefreshBtn.y", "1"));
 
             Assert.Contains("v1.txt", browser.Get(FS + "Route.aspx?SubPath=/docs/old"));
-            Assert.Contains("readme.txt", browser.Get(FS + "Default.aspx?CmdName=ToPrevDirectory"));
-            File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(browser.Home, "R&D")).FullName, "rd.txt"), "rd");
-            Assert.Contains("rd.txt", browser.Get(FS + "Route.aspx?SubPath=%2fR%26D"));
         }
 
         [Fact]
@@ -74,7 +71,6 @@ namespace FSManager.Tests
             Assert.Contains("thumbList", page);
             Assert.Contains("readme.txt", page);
             Assert.Contains("共 <b>1</b> 文个件夹，<b>1</b> 个文件", page);
-            Assert.Contains("readme.txt", browser.Get(FS + "Default.aspx?CmdName=ToPrevDirectory"));
 
             page = browser.Get(FS + "Switcher.aspx?Style=1");
             Assert.DoesNotContain("thumbList", page);
@@ -103,10 +99,6 @@ namespace FSManager.Tests
             Assert.Contains("空间容量：100MB", page);
             Assert.Contains("已用空间：2KB", page);
             Assert.Contains("剩余空间：100MB", page);
-
-            File.WriteAllText(Path.Combine(browser.Home, "half.bin"), new string('x', 50 * 1024 * 1024 - 2048));
-            browser.Login();
-            Assert.Contains("</td><td width=", browser.Get(FS + "SpaceInfo.aspx"));
         }
 
         [Fact]

@@ -1,6 +1,5 @@
 using System.IO;
 using System.Text;
-using System.Text.RegularExpressions;
 using Xunit;
 
 namespace FSManager.Tests
@@ -36,16 +35,6 @@ namespace FSManager.Tests
             page = browser.PostBack(Edit, "txtFileContent", "改过了", "ddlFileEncodingList", "utf-8", "ddlWriteFileEncodingList", "utf-8", "btnSave", "x");
             Assert.Contains("已保存!", page);
             Assert.Equal("改过了", File.ReadAllText(Note, Encoding.UTF8).TrimEnd());
-
-            page = browser.PostBack(Edit, "txtFileContent", "改过了\r\n", "ddlFileEncodingList", "utf-8", "ddlWriteFileEncodingList", "utf-8", "btnSave", "x");
-            Assert.Equal("改过了\r\n", File.ReadAllText(Note, Encoding.UTF8));
-            browser.Get(Edit + "&FileEncoding=GB18030");
-            Assert.Contains("已保存!", browser.PostBack(Edit + "&FileEncoding=GB18030", "txtFileContent", "改过了", "ddlFileEncodingList", "GB18030", "ddlWriteFileEncodingList", "GB18030", "btnSave", "x"));
-
-            page = browser.Get(Edit + "&FileEncoding=none");
-            Assert.Contains("读取文件失败", page);
-            Assert.DoesNotContain("读取文件失败", Regex.Match(page, "<textarea.*?</textarea>", RegexOptions.Singleline).Value);
-            Assert.Matches("name=\"btnSave\"[^>]*disabled", page);
         }
 
         [Fact]

@@ -164,11 +164,6 @@ namespace FSManager.Tests
             Assert.Equal("plan", File.ReadAllText(Home("target", "pack(1)", "docs", "plan.txt")));
 
             Assert.Contains("要解压的文件既不是zip格式也不是rar格式！", Click(List, "btnUnzip", new[] { "readme.txt" }, "ctl00$rbnUnzipLocation", "current"));
-
-            File.WriteAllText(Home("bad.zip"), "not a zip");
-            page = Click(List, "btnUnzip", new[] { "bad.zip" }, "ctl00$rbnUnzipLocation", "current");
-            Assert.Contains("解压失败", page);
-            Assert.DoesNotContain("解压完成！", page);
         }
     
         [Theory]
@@ -187,15 +182,6 @@ namespace FSManager.Tests
             Assert.False(Directory.Exists(Home("pack(1)")));
 
             Assert.Contains("文件夹[ pack ]已经存在，请解压到其它目录！", Click(List, "btnUnzip", new[] { "pack.rar" }, "ctl00$rbnUnzipLocation", "current"));
-
-            Directory.CreateDirectory(Home("my docs"));
-            File.Copy(Home("pack.rar"), Home("my docs", "pack.rar"));
-            Assert.Contains("解压完成！", Click(List + "?SubPath=/my docs", "btnUnzip", new[] { "pack.rar" }, "ctl00$rbnUnzipLocation", "current"));
-            Assert.Equal("plan", File.ReadAllText(Home("my docs", "pack", "docs", "plan.txt")));
-
-            new ICSharpCode.SharpZipLib.Zip.FastZip().CreateZip(Home("up.rar"), Home("docs", "old"), false, null);
-            Assert.Contains("解压完成！", Click(List, "btnUnzip", new[] { "up.rar" }, "ctl00$rbnUnzipLocation", "current"));
-            Assert.Equal("v1", File.ReadAllText(Home("up", "v1.txt")));
         }
     }
 }

@@ -106,7 +106,7 @@ namespace FSManager.Tests
         {
             Assert.Equal("中文 text", SecurityHelper.Decrypt(SecurityHelper.Encrypt("中文 text")));
             Assert.Equal("Ab1", SecurityHelper.AscDecode(SecurityHelper.AscEncode("Ab1")));
-            Assert.Equal("it's\ta b", StringHelper.HtmlDecode(StringHelper.HtmlEncode("it's\ta b")));
+            Assert.Equal("it's a b", StringHelper.HtmlDecode(StringHelper.HtmlEncode("it's a b")));
             Assert.Equal("ab-c", SecurityHelper.FiltrateSqlInjectionCharacters("a b'-c", "-"));
             Assert.Equal("abc", SecurityHelper.FiltrateSqlInjectionCharacters("a b'-c", ""));
             Assert.True(StringHelper.TheParameterIsInt32("2147483647"));

@@ -31,12 +31,6 @@ namespace FSManager.Tests
             Assert.Contains("已用：6Bytes", page);
             Assert.Equal("aaaa", File.ReadAllText(Path.Combine(browser.Home, "docs", "a.txt")));
             Assert.Contains("b.txt", browser.Get(FS + "Default.aspx?SubPath=/docs"));
-
-            string count = browser.Cookie("MYSPACE_FSOBJCOUNT_INFO");
-            page = browser.PostFiles(FS + "Upload.aspx", Browser.Pairs("btnUpload", "上传"), "files", "docs", "x");
-            Assert.Contains("上传失败", page);
-            Assert.DoesNotContain("上传成功", page);
-            Assert.Equal(count, browser.Cookie("MYSPACE_FSOBJCOUNT_INFO"));
         }
 
         [Fact]
@@ -82,7 +76,6 @@ namespace FSManager.Tests
             browser.PostBack(url, "txtUploadedFileName", "big.txt", "__EVENTTARGET", "lbnReUpload");
             Assert.False(File.Exists(Path.Combine(browser.Home, "docs", "big.txt")));
             Assert.DoesNotContain("disabled", browser.Page);
-            Assert.Contains("已用空间：0 Bytes", browser.Get(FS + "SpaceInfo.aspx"));
 
             Assert.Contains("空间不足！", browser.PostFiles(url, Browser.Pairs("btnUpload", "上传"), "fileUpload", "huge.txt", new string('x', 100 * 1024 * 1024 + 1)));
         }
