@@ -13,7 +13,19 @@ namespace FSManager.Components
         /// <summary>
         /// 在线压缩、解压时等待WinRAR的最长时间（毫秒）
         /// </summary>
-        public const int ArchiverTimeout = 10 * 60 * 1000;
+        private const int ArchiverTimeout = 10 * 60 * 1000;
+
+        /// <summary>
+        /// 等待WinRAR进程退出，超时则结束它并抛出异常
+        /// </summary>
+        public static void WaitForArchiver(System.Diagnostics.Process process)
+        {
+            if (!process.WaitForExit(ArchiverTimeout))
+            {
+                process.Kill();
+                throw new TimeoutException("WinRAR");
+            }
+        }
 
         /// <summary>
         /// 获取服务器上文件的大小，文件不存在时为0

@@ -945,11 +945,7 @@ namespace MSManager.Web
                     //启动进程
                     p.Start();
                     //等待进程直到直到退出，超时则结束它
-                    if (!p.WaitForExit(Helper.ArchiverTimeout))
-                    {
-                        p.Kill();
-                        throw new TimeoutException("WinRAR");
-                    }
+                    Helper.WaitForArchiver(p);
                     //释放WinRAR进程及其所有资源
                     p.Close();
                      
@@ -1163,11 +1159,7 @@ namespace MSManager.Web
                     //启动进程
                     p.Start();
                     //等待进程直到直到退出，超时则结束它
-                    if (!p.WaitForExit(Helper.ArchiverTimeout))
-                    {
-                        p.Kill();
-                        throw new TimeoutException("WinRAR");
-                    }
+                    Helper.WaitForArchiver(p);
                     //释放WinRAR进程及其所有资源
                     p.Close();
 

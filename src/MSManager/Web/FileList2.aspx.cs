@@ -1001,11 +1001,7 @@ namespace MSManager.Web
                     proc.StartInfo = p;
                     proc.Start();
                     //下面两语句的作用是让在proc进程完比如文件压缩完毕后才执行下面的alert弹出压缩成功的提示语句，如果没有文件压缩操作，是不会执行后面的等待处理的
-                    if (!proc.WaitForExit(Helper.ArchiverTimeout))//超时则结束WinRAR
-                    {
-                        proc.Kill();
-                        throw new TimeoutException("WinRAR");
-                    }
+                    Helper.WaitForArchiver(proc);//超时则结束WinRAR
                     proc.Close();
 
                     ReloadSpaceUsed();
@@ -1250,11 +1246,7 @@ namespace MSManager.Web
                     proc.StartInfo = p;
                     proc.Start();
                     //下面两语句的作用是让在proc进程完比如文件解压完毕后才执行下面的alert弹出解压成功的提示语句
-                    if (!proc.WaitForExit(Helper.ArchiverTimeout))//超时则结束WinRAR
-                    {
-                        proc.Kill();
-                        throw new TimeoutException("WinRAR");
-                    }
+                    Helper.WaitForArchiver(proc);//超时则结束WinRAR
                     proc.Close();
 
                     // Paths are handed to WinRAR as absolute paths when this page builds a rar.

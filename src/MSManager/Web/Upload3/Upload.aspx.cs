@@ -226,7 +226,7 @@ namespace MSManager.Web.Upload3
                 string delFileFullPath = Path.GetFullPath(delFilePath);
                 if (delFileFullPath.StartsWith(folderFullPath, StringComparison.OrdinalIgnoreCase) && File.Exists(delFileFullPath))
                 {
-                    double d = spaceUsed - new FileInfo(delFileFullPath).Length;
+                    double d = spaceUsed - Helper.GetFileLength(delFileFullPath);
                     File.Delete(delFileFullPath);
                     this.spaceUsed = d;
                     RefreshSpaceUsedCookie(d);
